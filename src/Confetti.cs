@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class Confetti : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+		// Only three-star results keep the confetti.
+		if(Car.playerInstance.StarsEarned() < 3)
+		{
+			Destroy(gameObject);
+		}
+	}
+}
