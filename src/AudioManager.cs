@@ -137,7 +137,7 @@ public class AudioManager : MonoBehaviour
 	
 	public void StopSfx(string eventName)
 	{
-		Fabric.EventManager.Instance.PostEvent(eventName,gameObject);
+		Fabric.EventManager.Instance.PostEvent(eventName,Fabric.EventAction.StopSound,gameObject);
 	}
 	#endregion
 	

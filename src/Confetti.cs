@@ -5,7 +5,7 @@ public class Confetti : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// Only three-star results keep the confetti.
-		if(Car.playerInstance.StarsEarned() < 3)
+		if(Car.currentPlayer.StarsEarned() < 3)
 		{
 			Destroy(gameObject);
 		}

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
-using SagaGates;
 using ALVOVIA.Platforms.SwrveManager;
 using ALVOVIA.Platforms.SwrveManager.Analytics;
 using Analytics = ALVOVIA.Platforms.SwrveManager.Analytics;
@@ -136,7 +135,7 @@ public class SagaNodesManager : MonoBehaviour
 				// If the first button is locked, i is 0 and this reads index -1 and throws, so
 				// level 0 is expected to be unlocked.
 				LevelButton previousButton = missionButtons[i-1];
-				if(previousButton.starGateType == GateRequirement.Type.Stars)
+				if(previousButton.starGateType != LevelButton.StarGateType.NO_GATE)
 				{
 					previousButton.PlayUnlockParticlesDelayed();
 				}

@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Reads the coin packs sold for gems: how many lugnuts each pack holds and its gem price.
+/// </summary>
+public class CoinCostsCSV
+{
+	private const string tablePath = "Design/CoinCosts";
+
+	private static List<int> packAmounts = new List<int>();
+	private static List<int> packGemPrices = new List<int>();
+
+	public static void ReadCoinCosts()
+	{
+		List<Dictionary<string, string>> rows = LevelsCSV.ReadTable(tablePath);
+		if (rows == null)
+		{
+			Debug.LogError("[CoinCostsCSV] Table '" + tablePath + "' not found");
+			return;
+		}
+
+		List<int> amounts = new List<int>();
+		List<int> prices = new List<int>();
+		for (int i = 0; i < rows.Count; i++)
+		{
+			int amount = LevelsCSV.GetInt(rows[i], "amount", -1);
+			int gems = LevelsCSV.GetInt(rows[i], "gems", -1);
+			if (amount <= 0 || gems < 0)
+			{
+				Debug.LogError("[CoinCostsCSV] Row " + (i + 1) + " has no amount or no gem price");
+				continue;
+			}
+			amounts.Add(amount);
+			prices.Add(gems);
+		}
+
+		packAmounts = amounts;
+		packGemPrices = prices;
+		for (int i = 0; i < packAmounts.Count; i++)
+		{
+			Debug.Log("[CoinCostsCSV] Coin pack " + i + ": " + packAmounts[i] + " lugnuts for " + packGemPrices[i] + " gems");
+		}
+	}
+}

@@ -1,0 +1,57 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Sits on the gacha (reward box) scene object: grants the box's blueprints to
+/// Global.CurrentLevelInfo.gachaBlueprintOwner, plays the box sound and removes the object.
+/// </summary>
+public class GachaHandler : MonoBehaviour
+{
+	private const string GACHA_SCENE_PATH = "UI/GachaScene";
+
+	/// <summary>
+	/// Seconds the box stays on screen before its object is destroyed.
+	/// </summary>
+	public float removeDelay = 3f;
+
+	public static GameObject GetGachaScene()
+	{
+		return Resources.Load<GameObject>(GACHA_SCENE_PATH);
+	}
+
+	public void TriggerGacha(GachaZoneType zone)
+	{
+		int amount = 0;
+		switch(zone)
+		{
+			case GachaZoneType.DailyReward:
+				amount = RewardsManager.instance.rewards[RewardsManager.currentDaysIdx].amount;
+				break;
+		}
+
+		string owner = Global.CurrentLevelInfo.gachaBlueprintOwner;
+		if(string.IsNullOrEmpty(owner))
+		{
+			Debug.LogError("[GACHA] No blueprint owner set, nothing granted.");
+		}
+		else
+		{
+			Inventory.AddBlueprints(owner, amount, "gacha_" + zone.ToString());
+			Inventory.SaveInventory();
+			Debug.Log("[GACHA] " + amount + " blueprints for " + owner);
+		}
+
+		if(AudioManager.Instance != null)
+		{
+			AudioManager.Instance.PlaySfx("SFX/UI/Rewards/BoxFalls");
+		}
+
+		StartCoroutine(RemoveAfterDelay());
+	}
+
+	private IEnumerator RemoveAfterDelay()
+	{
+		yield return new WaitForSeconds(removeDelay);
+		Destroy(gameObject);
+	}
+}

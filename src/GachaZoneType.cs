@@ -1,0 +1,7 @@
+/// <summary>
+/// Where a gacha (reward box) was opened from; decides how many blueprints it holds.
+/// </summary>
+public enum GachaZoneType
+{
+	DailyReward
+}

@@ -1,0 +1,140 @@
+// Stand-in for the mobile ad SDK: the calls into the ad service (no network; every initialised unit is loaded).
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Cytera.MobileConnector.Ads
+{
+	public static class MCAdsBinding
+	{
+		static readonly HashSet<string> rewardedUnits = new HashSet<string>();
+		static readonly HashSet<string> interstitialUnits = new HashSet<string>();
+
+		// Every call in order, e.g. "ShowRewardedVideo unit", for a host or test to read.
+		public static readonly List<string> Calls = new List<string>();
+
+		public static string AppId { get; private set; }
+		public static int GuestAge { get; private set; }
+		public static bool GuestIsPayer { get; private set; }
+		public static bool RewardedVideoPaused { get; private set; }
+
+		// Starts the ad stand-in fresh: no units, no calls, no guest details. Subscribers stay.
+		public static void Reset()
+		{
+			rewardedUnits.Clear();
+			interstitialUnits.Clear();
+			Calls.Clear();
+			AppId = null;
+			GuestAge = 0;
+			GuestIsPayer = false;
+			RewardedVideoPaused = false;
+		}
+
+		public static void ReportApplicationOpen(string appId)
+		{
+			Log("ReportApplicationOpen " + appId);
+			AppId = appId;
+		}
+
+		public static void SetGuestAge(int age)
+		{
+			Log("SetGuestAge " + age);
+			GuestAge = age;
+		}
+
+		public static void SetGuestIsPayer(bool isPayer)
+		{
+			Log("SetGuestIsPayer " + isPayer);
+			GuestIsPayer = isPayer;
+		}
+
+		public static void InitializeRewardedVideo(string[] adUnitIds)
+		{
+			Log("InitializeRewardedVideo " + Join(adUnitIds));
+			if (adUnitIds == null)
+				return;
+			foreach (string adUnit in adUnitIds)
+			{
+				if (string.IsNullOrEmpty(adUnit))
+					continue;
+				rewardedUnits.Add(adUnit);
+				MCAdsManager.RaiseRewardedVideoDidLoad(adUnit);
+			}
+		}
+
+		public static void InitializeInterstitialAdSystem(string[] adUnitIds)
+		{
+			Log("InitializeInterstitialAdSystem " + Join(adUnitIds));
+			if (adUnitIds == null)
+				return;
+			foreach (string adUnit in adUnitIds)
+			{
+				if (string.IsNullOrEmpty(adUnit))
+					continue;
+				interstitialUnits.Add(adUnit);
+				MCAdsManager.RaiseInterstitialDidLoad(adUnit);
+			}
+		}
+
+		public static bool IsRewardedVideoReady(string adUnit)
+		{
+			bool ready = adUnit != null && rewardedUnits.Contains(adUnit);
+			Log("IsRewardedVideoReady " + adUnit + " -> " + ready);
+			return ready;
+		}
+
+		public static bool IsInterstitalAdReady(string adUnit)
+		{
+			bool ready = adUnit != null && interstitialUnits.Contains(adUnit);
+			Log("IsInterstitalAdReady " + adUnit + " -> " + ready);
+			return ready;
+		}
+
+		public static void ShowRewardedVideo(string adUnit)
+		{
+			Log("ShowRewardedVideo " + adUnit);
+			if (adUnit == null || !rewardedUnits.Contains(adUnit))
+			{
+				Debug.LogWarning("[MCAds] rewarded unit " + adUnit + " is not loaded; nothing shown");
+				return;
+			}
+			MCAdsManager.RaiseRewardedVideoDidAppear(adUnit);
+			MCAdsManager.RaiseRewardedVideoShouldReward(adUnit);
+			MCAdsManager.RaiseRewardedVideoDidDisappear(adUnit);
+		}
+
+		public static void ShowInterstitialAd(string adUnit)
+		{
+			Log("ShowInterstitialAd " + adUnit);
+			if (adUnit == null || !interstitialUnits.Contains(adUnit))
+			{
+				Debug.LogWarning("[MCAds] interstitial unit " + adUnit + " is not loaded; nothing shown");
+				return;
+			}
+			MCAdsManager.RaiseInterstitialWillAppear(adUnit);
+			MCAdsManager.RaiseInterstitialDidDismiss(adUnit);
+		}
+
+		public static void PauseRewardedVideo()
+		{
+			Log("PauseRewardedVideo");
+			RewardedVideoPaused = true;
+		}
+
+		public static void ResumeRewardedVideo()
+		{
+			Log("ResumeRewardedVideo");
+			RewardedVideoPaused = false;
+		}
+
+		static void Log(string entry)
+		{
+			Calls.Add(entry);
+			Debug.Log("[MCAds] " + entry);
+		}
+
+		static string Join(string[] items)
+		{
+			return items == null ? "(none)" : string.Join(", ", items);
+		}
+	}
+}

@@ -1,0 +1,79 @@
+// Stand-in for the Unity engine (not rebuilt): UnityWebRequest for file:// and http(s):// addresses.
+// The request runs when sent; a coroutine that yields it resumes on the next frame.
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Text;
+
+namespace UnityEngine.Networking
+{
+	public class DownloadHandler
+	{
+		public byte[] data { get; internal set; }
+		public string text { get { return data == null ? null : Encoding.UTF8.GetString(data); } }
+	}
+
+	public class UnityWebRequestAsyncOperation : AsyncOperation
+	{
+	}
+
+	public class UnityWebRequest : IDisposable
+	{
+		static readonly HttpClient client = new HttpClient();
+
+		public string url { get; private set; }
+		public DownloadHandler downloadHandler { get; private set; }
+		public bool isDone { get; private set; }
+		public bool isNetworkError { get; private set; }
+		public bool isHttpError { get; private set; }
+		public string error { get; private set; }
+		public long responseCode { get; private set; }
+		public float downloadProgress { get { return isDone ? 1f : 0f; } }
+
+		public static UnityWebRequest Get(string uri)
+		{
+			UnityWebRequest request = new UnityWebRequest();
+			request.url = uri;
+			request.downloadHandler = new DownloadHandler();
+			return request;
+		}
+
+		public UnityWebRequestAsyncOperation SendWebRequest()
+		{
+			try
+			{
+				Uri uri = new Uri(url);
+				if (uri.IsFile)
+				{
+					downloadHandler.data = File.ReadAllBytes(uri.LocalPath);
+					responseCode = 200;
+				}
+				else
+				{
+					HttpResponseMessage response = client.GetAsync(uri).Result;
+					responseCode = (long)response.StatusCode;
+					downloadHandler.data = response.Content.ReadAsByteArrayAsync().Result;
+					if (!response.IsSuccessStatusCode)
+					{
+						isHttpError = true;
+						error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
+					}
+				}
+			}
+			catch (Exception e)
+			{
+				isNetworkError = true;
+				error = "Cannot connect to destination host (" + (e.InnerException ?? e).Message + ")";
+				downloadHandler.data = null;
+			}
+			isDone = true;
+			UnityWebRequestAsyncOperation op = new UnityWebRequestAsyncOperation();
+			op.isDone = true;
+			return op;
+		}
+
+		public void Dispose()
+		{
+		}
+	}
+}

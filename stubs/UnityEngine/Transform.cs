@@ -1,0 +1,135 @@
+// Stand-in for the Unity engine (not rebuilt): Transform and RectTransform. World positions add
+// the parents' local positions (no rotation or scale is applied to children).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Transform : Component
+	{
+		internal Transform parentTransform;
+		internal readonly List<Transform> children = new List<Transform>();
+
+		public Vector3 localPosition;
+		public Vector3 localScale = Vector3.one;
+		public Quaternion localRotation = Quaternion.identity;
+
+		public Transform parent
+		{
+			get { return parentTransform; }
+			set { SetParent(value, true); }
+		}
+
+		public Transform root
+		{
+			get
+			{
+				Transform t = this;
+				while (!ReferenceEquals(t.parentTransform, null))
+					t = t.parentTransform;
+				return t;
+			}
+		}
+
+		public int childCount { get { return children.Count; } }
+
+		public Transform GetChild(int index)
+		{
+			return children[index];
+		}
+
+		public Vector3 position
+		{
+			get { return ReferenceEquals(parentTransform, null) ? localPosition : parentTransform.position + localPosition; }
+			set { localPosition = ReferenceEquals(parentTransform, null) ? value : value - parentTransform.position; }
+		}
+
+		public Quaternion rotation
+		{
+			get { return localRotation; }
+			set { localRotation = value; }
+		}
+
+		public Vector3 eulerAngles
+		{
+			get { return localRotation.eulerAngles; }
+			set { localRotation = Quaternion.Euler(value.x, value.y, value.z); }
+		}
+
+		public void SetParent(Transform newParent)
+		{
+			SetParent(newParent, true);
+		}
+
+		public void SetParent(Transform newParent, bool worldPositionStays)
+		{
+			if (ReferenceEquals(newParent, parentTransform))
+				return;
+			Vector3 world = position;
+			if (ReferenceEquals(parentTransform, null))
+				Engine.RemoveRoot(owner);
+			else
+				parentTransform.children.Remove(this);
+			parentTransform = newParent;
+			if (ReferenceEquals(newParent, null))
+				Engine.AddRoot(owner);
+			else
+				newParent.children.Add(this);
+			if (worldPositionStays)
+				position = world;
+			Engine.Sync(owner);
+		}
+
+		public Transform Find(string path)
+		{
+			Transform current = this;
+			foreach (string part in path.Split('/'))
+			{
+				Transform next = null;
+				foreach (Transform child in current.children)
+				{
+					if (child.name == part)
+					{
+						next = child;
+						break;
+					}
+				}
+				if (next == null)
+					return null;
+				current = next;
+			}
+			return current;
+		}
+
+		public void SetSiblingIndex(int index)
+		{
+			if (ReferenceEquals(parentTransform, null))
+				return;
+			parentTransform.children.Remove(this);
+			parentTransform.children.Insert(Mathf.Clamp(index, 0, parentTransform.children.Count), this);
+		}
+
+		internal void ReplaceWith(Transform replacement)
+		{
+			replacement.owner = owner;
+			replacement.localPosition = localPosition;
+			replacement.localScale = localScale;
+			replacement.localRotation = localRotation;
+			replacement.parentTransform = parentTransform;
+			replacement.children.AddRange(children);
+			if (!ReferenceEquals(parentTransform, null))
+				parentTransform.children[parentTransform.children.IndexOf(this)] = replacement;
+			foreach (Transform child in children)
+				child.parentTransform = replacement;
+			owner.components[owner.components.IndexOf(this)] = replacement;
+			owner.transformComponent = replacement;
+		}
+	}
+
+	public class RectTransform : Transform
+	{
+		public Vector2 offsetMin;
+		public Vector2 offsetMax;
+		public Vector2 anchoredPosition;
+		public Vector2 sizeDelta;
+	}
+}
