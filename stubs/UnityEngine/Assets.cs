@@ -121,7 +121,7 @@ namespace UnityEngine
 		{
 			ClearCache();
 			AsyncOperation op = new AsyncOperation();
-			op.isDone = true;
+			op.readyFrame = 0;
 			return op;
 		}
 

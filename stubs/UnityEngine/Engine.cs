@@ -464,7 +464,9 @@ namespace UnityEngine
 
 	public class AsyncOperation : YieldInstruction
 	{
-		public bool isDone { get; internal set; }
+		internal int readyFrame = int.MaxValue;
+
+		public bool isDone { get { return Time.frameCount >= readyFrame; } }
 		public float progress { get { return isDone ? 1f : 0f; } }
 	}
 

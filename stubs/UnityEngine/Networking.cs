@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (not rebuilt): UnityWebRequest for file:// and http(s):// addresses.
-// The request runs when sent; a coroutine that yields it resumes on the next frame.
+// The request runs when sent; isDone turns true on the next frame, as a download takes a frame at
+// least.
 using System;
 using System.IO;
 using System.Net.Http;
@@ -23,7 +24,9 @@ namespace UnityEngine.Networking
 
 		public string url { get; private set; }
 		public DownloadHandler downloadHandler { get; private set; }
-		public bool isDone { get; private set; }
+		readonly UnityWebRequestAsyncOperation operation = new UnityWebRequestAsyncOperation();
+
+		public bool isDone { get { return operation.isDone; } }
 		public bool isNetworkError { get; private set; }
 		public bool isHttpError { get; private set; }
 		public string error { get; private set; }
@@ -66,10 +69,8 @@ namespace UnityEngine.Networking
 				error = "Cannot connect to destination host (" + (e.InnerException ?? e).Message + ")";
 				downloadHandler.data = null;
 			}
-			isDone = true;
-			UnityWebRequestAsyncOperation op = new UnityWebRequestAsyncOperation();
-			op.isDone = true;
-			return op;
+			operation.readyFrame = Time.frameCount + 1;
+			return operation;
 		}
 
 		public void Dispose()
