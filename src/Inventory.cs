@@ -193,7 +193,6 @@ public static class Inventory
 	/// </summary>
 	public static int StarCount()
 	{
-		LevelsCSV.EnsureLevelsRead();
 		int stars = 0;
 		for (int i = 0; i < LevelsCSV.numberOfLevels; i++)
 		{

@@ -17,9 +17,16 @@ public static class LevelsCSV
 	private const string vehicleTable = "Vehicles";
 
 	/// <summary>
-	/// How many levels the last read of the level table held.
+	/// How many levels the level table holds, reading it first if needed.
 	/// </summary>
-	public static int numberOfLevels;
+	public static int numberOfLevels
+	{
+		get
+		{
+			EnsureLevelsRead();
+			return levels.Count;
+		}
+	}
 
 	private static List<LevelInfo> levels = new List<LevelInfo>();
 	private static string levelTableName = defaultLevelTable;
@@ -85,9 +92,8 @@ public static class LevelsCSV
 		}
 
 		levels = newLevels;
-		numberOfLevels = levels.Count;
 		levelsRead = true;
-		Debug.Log("[LevelsCSV] Read " + numberOfLevels + " levels from " + designFolder + name);
+		Debug.Log("[LevelsCSV] Read " + levels.Count + " levels from " + designFolder + name);
 	}
 
 	/// <summary>
@@ -116,7 +122,7 @@ public static class LevelsCSV
 	/// <summary>
 	/// Reads the current level table if it has not been read since the last ForceLevelReload.
 	/// </summary>
-	internal static void EnsureLevelsRead()
+	private static void EnsureLevelsRead()
 	{
 		if (!levelsRead)
 		{
