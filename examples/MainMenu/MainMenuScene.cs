@@ -222,6 +222,7 @@ public static class MainMenuScene
 		GameObject mapPanel = panel[(int)PanelID.SagaMap];
 		ScrollRect scroll = Child("ScrollView", mapPanel).AddComponent<ScrollRect>();
 		menu.sagaMap = scroll;
+		menu.ftueUnpressableButtonDarkenAmount = 0.3f;
 		GameObject viewport = Child("Viewport", scroll.gameObject);
 		GameObject content = Child("Content", viewport);
 		content.AddComponent<RectTransform>();
