@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Sits on the gacha (reward box) scene object: grants the box's blueprints to
-/// Global.CurrentLevelInfo.gachaBlueprintOwner, plays the box sound and removes the object.
+/// Global.CurrentLevelInfo.gachaBlueprintOwner, plays the box's sounds and removes the object.
 /// </summary>
 public class GachaHandler : MonoBehaviour
 {
@@ -41,17 +41,24 @@ public class GachaHandler : MonoBehaviour
 			Debug.Log("[GACHA] " + amount + " blueprints for " + owner);
 		}
 
-		if(AudioManager.Instance != null)
-		{
-			AudioManager.Instance.PlaySfx("SFX/UI/Rewards/BoxFalls");
-		}
-
-		StartCoroutine(RemoveAfterDelay());
+		StartCoroutine(PlayBox());
 	}
 
-	private IEnumerator RemoveAfterDelay()
+	/// <summary>
+	/// The box falls, idles, then shakes open, each with its RewardsAudio cue, before removal.
+	/// </summary>
+	private IEnumerator PlayBox()
 	{
-		yield return new WaitForSeconds(removeDelay);
+		RewardsAudio cues = AudioManager.Instance != null ? GetComponent<RewardsAudio>() : null;
+		if(cues != null)
+			cues.GachaIntroAudio();
+		yield return new WaitForSeconds(removeDelay / 3f);
+		if(cues != null)
+			cues.GachaIdleAudio();
+		yield return new WaitForSeconds(removeDelay / 3f);
+		if(cues != null)
+			cues.GachaBoxShakesAudio();
+		yield return new WaitForSeconds(removeDelay / 3f);
 		Destroy(gameObject);
 	}
 }

@@ -10,7 +10,7 @@ using UnityEngine;
 /// The start: boots the main menu as the engine would, then presses the buttons named on the
 /// command line in order and prints what each press did.
 /// Usage: MainMenuHost [--data DIR] [--fresh] [--seconds N] [--no-ota] [--ota URL] [--offline]
-///        [Type.Method | Type.Method:value | Type:n.Method | Key:Alpha4 | Wait:seconds | Quit]...
+///        [Type.Method | Type.Method:value | Type:n.Method | Key:Alpha4 | Wait:seconds | Open:/Close:/Show:CanvasChild | Quit]...
 /// </summary>
 public static class Program
 {
@@ -76,6 +76,21 @@ public static class Program
 		if (press.StartsWith("Wait:"))
 		{
 			Engine.Run(float.Parse(press.Substring(5), CultureInfo.InvariantCulture));
+			return;
+		}
+		if (press.StartsWith("Open:") || press.StartsWith("Close:") || press.StartsWith("Show:"))
+		{
+			// An object under the Canvas by path: opened or closed as a wired button would, or
+			// shown as the texts of its active parts.
+			Transform t = GameObject.Find("Canvas").transform.Find(press.Substring(press.IndexOf(':') + 1));
+			if (press[0] != 'S')
+			{
+				t.gameObject.SetActive(press[0] == 'O');
+				return;
+			}
+			Debug.Log(t.name + " shows " + string.Join(", ", Enumerable.Range(0, t.childCount).Select(i => t.GetChild(i).gameObject).Where(g => g.activeSelf).Select(g => g.name)));
+			foreach (UnityEngine.UI.Text text in t.GetComponentsInChildren<UnityEngine.UI.Text>())
+				Debug.Log(text.transform.parent.name + "/" + text.name + ": " + text.text);
 			return;
 		}
 		if (press == "Quit")
