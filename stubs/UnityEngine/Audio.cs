@@ -11,6 +11,7 @@ namespace UnityEngine.Audio
 		public bool SetFloat(string name, float value)
 		{
 			parameters[name] = value;
+			Debug.Log("[Audio] " + name + " " + value + " dB");
 			return true;
 		}
 
