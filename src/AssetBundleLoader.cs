@@ -100,15 +100,8 @@ public class AssetBundleLoader : MonoBehaviour
 
 		if (forceNoOTA)
 		{
-			// Nothing to download: the local copies in Resources are all there is, so the content
-			// counts as ready at once and whoever waits on the events goes on.
-			jsonDownloaded = true;
-			tutorialBundlesDownloaded = true;
-			bundlesDownloaded = true;
-			nonTutorialLoadProgress = 1f;
-			Fire(onJSONLoaded);
-			Fire(onTutorialAssetsLoaded);
-			Fire(onNonTutorialAssetsLoaded);
+			// Nothing to download: the local copies in Resources are all there is.
+			MarkReady();
 			return;
 		}
 
@@ -121,7 +114,7 @@ public class AssetBundleLoader : MonoBehaviour
 	{
 		if (Application.internetReachability == NetworkReachability.NotReachable || string.IsNullOrEmpty(serverURL))
 		{
-			Debug.LogWarning("OTA: no connection to the content server, using local content");
+			Debug.LogWarning("OTA: no connection to the content server");
 			displayNoInternetMessage = true;
 			yield break;
 		}
@@ -238,6 +231,23 @@ public class AssetBundleLoader : MonoBehaviour
 		Fire(onNonTutorialAssetsLoaded);
 	}
 
+	/// <summary>
+	/// Counts every stage as done (the local copies in Resources serve what no bundle holds) and
+	/// fires the events not fired yet, so whoever waits on them goes on.
+	/// </summary>
+	void MarkReady()
+	{
+		bool json = jsonDownloaded, tutorial = tutorialBundlesDownloaded, all = bundlesDownloaded;
+		jsonDownloaded = tutorialBundlesDownloaded = bundlesDownloaded = true;
+		nonTutorialLoadProgress = 1f;
+		if (!json)
+			Fire(onJSONLoaded);
+		if (!tutorial)
+			Fire(onTutorialAssetsLoaded);
+		if (!all)
+			Fire(onNonTutorialAssetsLoaded);
+	}
+
 	void FinishTutorialBundles()
 	{
 		tutorialBundlesDownloaded = true;
@@ -301,7 +311,8 @@ public class AssetBundleLoader : MonoBehaviour
 
 	/// <summary>
 	/// Unloads every bundle and deletes the cache folder. Until the next download (at the next
-	/// launch) assets come from Resources.
+	/// launch) assets come from Resources, so the content counts as ready: a race or screen waiting
+	/// on a download that will not come goes on.
 	/// </summary>
 	public void ClearAllFiles()
 	{
@@ -316,12 +327,9 @@ public class AssetBundleLoader : MonoBehaviour
 		if (Directory.Exists(CacheFolder))
 			Directory.Delete(CacheFolder, true);
 
-		// The manifest itself stays known (jsonDownloaded and Messages), only the bundles are gone.
-		tutorialBundlesDownloaded = false;
-		bundlesDownloaded = false;
 		displayLoadingInsteadOfDownloading = false;
-		nonTutorialLoadProgress = 0f;
 		Debug.Log("OTA: cache cleared");
+		MarkReady();
 	}
 	#endregion Assets
 }
