@@ -18,8 +18,8 @@ public class Car : MonoBehaviour
 	public float topSpeed = 40f;
 
 	/// <summary>
-	/// The race's result, written by the race: the milestone count reached, or for a timed boss
-	/// race the finishing time in seconds (0 while not finished).
+	/// The race's result, written by the race: the milestone count reached (for a boss race, its
+	/// seconds).
 	/// </summary>
 	public float milestoneScore;
 
@@ -66,8 +66,8 @@ public class Car : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Counts the current level's star targets that milestoneScore reaches. Boss races other than
-	/// PerfectShifts are timed, so there a lower time is better and an unfinished race earns none.
+	/// Counts the current level's star targets that milestoneScore reaches. Every level's targets
+	/// rise from one star to three, boss races' seconds too.
 	/// </summary>
 	public int StarsEarned()
 	{
@@ -77,18 +77,11 @@ public class Car : MonoBehaviour
 			return 0;
 		}
 
-		bool timed = level.gameMode == GameMode.BossRace && level.mileStone != MileStone.PerfectShifts;
-		if (timed && milestoneScore <= 0f)
-		{
-			return 0;
-		}
-
 		int[] targets = { level.target1Star, level.target2Star, level.target3Star };
 		int stars = 0;
 		for (int i = 0; i < targets.Length; i++)
 		{
-			bool reached = timed ? milestoneScore <= targets[i] : milestoneScore >= targets[i];
-			if (reached)
+			if (milestoneScore >= targets[i])
 			{
 				stars++;
 			}
