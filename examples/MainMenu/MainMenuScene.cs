@@ -194,7 +194,7 @@ public static class MainMenuScene
 		{
 			upgrades.bpSprites[i] = new BlueprintSprite();
 			upgrades.bpSprites[i].carName = CarNames[i];
-			upgrades.bpSprites[i].blueprintSprite = Named(Sprite.Create(new Texture2D(64, 64), new Rect(0, 0, 64, 64), new Vector2(0.5f, 0.5f)), "BP_" + CarNames[i]);
+			upgrades.bpSprites[i].blueprintSprite = BlankSprite("BP_" + CarNames[i], 64);
 		}
 
 		// Tutorial container with its hands
@@ -427,7 +427,7 @@ public static class MainMenuScene
 		foreach (FieldInfo f in typeof(ShopPanel).GetFields())
 		{
 			if (f.FieldType == typeof(Sprite))
-				f.SetValue(shop, Named(Sprite.Create(new Texture2D(64, 64), new Rect(0, 0, 64, 64), new Vector2(0.5f, 0.5f)), f.Name));
+				f.SetValue(shop, BlankSprite(f.Name, 64));
 		}
 	}
 
@@ -445,7 +445,7 @@ public static class MainMenuScene
 			foreach (FieldInfo f in typeof(DailyRewardBox).GetFields())
 			{
 				if (f.FieldType == typeof(Sprite))
-					f.SetValue(box, Named(Sprite.Create(new Texture2D(32, 32), new Rect(0, 0, 32, 32), new Vector2(0.5f, 0.5f)), f.Name));
+					f.SetValue(box, BlankSprite(f.Name, 32));
 			}
 		}
 		rewards.claimRewardButton = MakeButton("Btn_Claim", panelObject).gameObject;
@@ -495,6 +495,12 @@ public static class MainMenuScene
 		go.AddComponent<Image>().color = new Color(0.9f, 0.9f, 0.9f);
 		go.AddComponent<Animator>();
 		return go.AddComponent<Button>();
+	}
+
+	/// <summary>A blank square sprite standing in for art.</summary>
+	static Sprite BlankSprite(string name, int size)
+	{
+		return Named(Sprite.Create(new Texture2D(size, size), new Rect(0, 0, size, size), new Vector2(0.5f, 0.5f)), name);
 	}
 
 	static T Named<T>(T obj, string name) where T : UnityEngine.Object
