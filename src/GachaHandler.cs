@@ -25,6 +25,13 @@ public class GachaHandler : MonoBehaviour
 		switch(zone)
 		{
 			case GachaZoneType.DailyReward:
+				// The daily box grants only while today's reward is still due.
+				if(!RewardsManager.instance.showDaily)
+				{
+					Debug.Log("[GACHA] Today's reward is already claimed, nothing granted.");
+					Destroy(gameObject);
+					return;
+				}
 				amount = RewardsManager.instance.rewards[RewardsManager.currentDaysIdx].amount;
 				break;
 		}

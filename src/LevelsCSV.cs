@@ -97,7 +97,7 @@ public static class LevelsCSV
 	}
 
 	/// <summary>
-	/// The stored record of a level, reading the table first if needed. Null for an unknown index.
+	/// The stored record of a level, reading the table first if none is read. Null for an unknown index.
 	/// </summary>
 	public static LevelInfo GetLevelInfo(int index)
 	{
@@ -112,7 +112,7 @@ public static class LevelsCSV
 	}
 
 	/// <summary>
-	/// Makes the next read of a level read the table again, dropping any changes made to the records.
+	/// Makes the next ReadLevels read the table again, dropping any changes made to the records.
 	/// </summary>
 	public static void ForceLevelReload()
 	{
@@ -120,11 +120,11 @@ public static class LevelsCSV
 	}
 
 	/// <summary>
-	/// Reads the current level table if it has not been read since the last ForceLevelReload.
+	/// Reads the current level table if no level is read yet.
 	/// </summary>
 	private static void EnsureLevelsRead()
 	{
-		if (!levelsRead)
+		if (levels.Count == 0)
 		{
 			ReadLevels(levelTableName, false);
 		}

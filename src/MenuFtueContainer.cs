@@ -59,6 +59,7 @@ public class MenuFTUEContainer : MonoBehaviour
 			levelTwoFTUEHandAnimator = levelTwoFTUEHand.GetComponent<Animator>();
 		}
 		magnetBoostFTUEHandAnimator = magnetBoostFTUEHand.GetComponent<Animator>();
+		multiplierBoostFTUEHandAnimator = multiplierBoostFTUEHand.GetComponent<Animator>();
 		if(levelUpFTUEHand)
 		{
 			levelUpFTUEHandAnimator = levelUpFTUEHand.GetComponent<Animator>();

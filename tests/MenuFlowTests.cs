@@ -247,7 +247,7 @@ public class MenuFlowTests
 		MenuLogic.instance.LoadEndlessTest();
 		Assert.Equal(0, Global.CurrentLevelInfo.levelIndex);
 		Engine.Run(3f);
-		Assert.Equal("Tutorial_01", Engine.ActiveScene);
+		Assert.Equal(new[] { "MainMenu", "Interum", "Game_Endless" }, Engine.LoadedScenes.ToArray());
 	}
 
 	[Fact]

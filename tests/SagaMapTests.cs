@@ -227,6 +227,18 @@ public class SagaMapTests
 	}
 
 	[Fact]
+	public void ServerDesignForcesMultiplierBooster()
+	{
+		TestScene.Boot(() => PlayerPrefs.SetInt("playedTutorial", 3), ota: true);
+		Assert.True(Engine.RunUntil(() => AssetBundleLoader.Instance.bundlesDownloaded, 10f));
+		MissionDetails d = Open(2);
+		d.OnSwitchToPreRace();
+		Assert.True(MenuFTUEContainer.instance.multiplierBoostFTUEHandAnimator.GetBool("shouldLoop"));
+		Assert.False(d.enableSpeedBoostButton.enabled || d.enableMagnetBoostButton.enabled || d.playButton.interactable);
+		Assert.False(d.changeCarButtons[0].activeSelf);
+	}
+
+	[Fact]
 	public void CarSelectOnBossRace()
 	{
 		Map(5, 3, 2, 1);

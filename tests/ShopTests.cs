@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Cytera.MobileConnector.Ads;
 using UnityEngine;
 using UnityEngine.UI;
@@ -146,6 +147,9 @@ public class ShopTests
 		Assert.Null(GameObject.Find("GachaScene(Clone)"));
 		Assert.Equal(new[] { "PlaySound SFX/UI/Rewards/BoxFalls", "PlaySound SFX/UI/Rewards/BoxIdle", "PlaySound SFX/UI/Rewards/BoxShakesOpen" }, Fabric.EventManager.Instance.Posted.FindAll(e => e.Contains("Rewards/")));
 		Assert.Equal(6, PlayerPrefs.GetInt("dailyRewardLastClaimDay"));
+		// A second claim the same day grants nothing.
+		Canvas("DailyRewards", true).GetComponent<RewardPanel>().ReceivedReward();
+		Assert.Equal(3, MainMenuScene.CarNames.Sum(Inventory.BlueprintCount));
 	}
 
 	[Fact]
