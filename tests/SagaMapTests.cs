@@ -147,11 +147,12 @@ public class SagaMapTests
 	public void TutorialClickStartsRace()
 	{
 		LevelButton[] b = Map(2, 3);
-		b[1].Clicked();
+		b[1].button.onClick.Invoke();
+		Assert.Equal(1, Posts("SFX/UI/SagaMap/SelectLevel"));
 		Assert.False(MissionDetails.instance.gameObject.activeSelf);
 		Assert.Equal(1, Global.CurrentLevelInfo.levelIndex);
 		Engine.Run(5f);
-		Assert.Contains("Interum", Engine.LoadedScenes);
+		Assert.Equal(new[] { "MainMenu", "Interum", "Tutorial_02" }, Engine.LoadedScenes.ToArray());
 	}
 
 	[Fact]

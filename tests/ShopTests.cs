@@ -18,7 +18,7 @@ public class ShopTests
 
 	static ShopPanel OpenShop()
 	{
-		Canvas("Shop", false).GetComponent<ShopPanelNotifier>().ShopShowGemsScreen();
+		TestScene.Find<ShopPanelNotifier>().ShopShowGemsScreen();
 		return Canvas("Shop", true).GetComponent<ShopPanel>();
 	}
 
@@ -86,7 +86,7 @@ public class ShopTests
 			PlayerPrefs.SetInt("purchasesOfcom.mainmenu.starterpack2", 1);
 			PlayerPrefs.SetInt("purchasesOfcom.mainmenu.megapack1", megaBought);
 		});
-		ShopPanelNotifier notifier = Canvas("Shop", false).GetComponent<ShopPanelNotifier>();
+		ShopPanelNotifier notifier = TestScene.Find<ShopPanelNotifier>();
 		notifier.ShopShowPacksScreen();
 		ShopPanel shop = Canvas("Shop", true).GetComponent<ShopPanel>();
 		Assert.False(shop.deals[0].container.activeSelf);

@@ -140,11 +140,14 @@ public static class MainMenuScene
 		menu.buyCoinsButton = MakeButton("Btn_BuyCoins", nav);
 		menu.optionsButton = MakeButton("Btn_Options", nav);
 		menu.shopButton = MakeButton("Btn_Shop", nav);
+		menu.shopButton.gameObject.AddComponent<ShopPanelNotifier>();
 		menu.garageButton = MakeButton("Btn_Garage", nav);
 		menu.garageButtonImage = menu.garageButton.GetComponent<Image>();
 		Label("Txt_CoinDisplay", nav).gameObject.AddComponent<CoinDisplay>();
 		Label("Txt_FuelMax", nav).gameObject.AddComponent<FuelMaxDisplay>();
-		iPhoneXCompliance topBar = Child("TopBarSafeArea", nav).AddComponent<iPhoneXCompliance>();
+		GameObject topBarObject = Child("TopBarSafeArea", nav);
+		topBarObject.AddComponent<RectTransform>();
+		iPhoneXCompliance topBar = topBarObject.AddComponent<iPhoneXCompliance>();
 		topBar.isMaster = true;
 		GameObject currencyBar = Child("CurrencyBar", canvas);
 		currencyBar.AddComponent<Animator>();
@@ -218,7 +221,7 @@ public static class MainMenuScene
 		menu.ageSlider.value = 13;
 		Child("Btn_Confirm", ageGate).AddComponent<Button>().onClick.AddListener(menu.SetAge);
 
-		// Saga map: a scroll view whose content holds the level nodes
+		// Saga map: a scroll view whose content holds the map, with its art and level nodes
 		GameObject mapPanel = panel[(int)PanelID.SagaMap];
 		ScrollRect scroll = Child("ScrollView", mapPanel).AddComponent<ScrollRect>();
 		menu.sagaMap = scroll;
@@ -227,11 +230,13 @@ public static class MainMenuScene
 		GameObject content = Child("Content", viewport);
 		content.AddComponent<RectTransform>();
 		scroll.content = (RectTransform)content.transform;
-		GameObject art = Child("SagaArt", content);
+		GameObject map = Child("Map", content);
+		map.AddComponent<RectTransform>();
+		GameObject art = Child("SagaArt", map);
 		art.AddComponent<SagaArt>();
-		GameObject nodes = Child("Nodes", content);
+		GameObject nodes = Child("Nodes", map);
 		for (int i = 0; i < 12; i++)
-			Child("LOC_" + (i + 1), content).transform.localPosition = new Vector3(0, 300 * i, 0);
+			Child("LOC_" + (i + 1), map).transform.localPosition = new Vector3(0, 300 * i, 0);
 		SagaNodesManager saga = nodes.AddComponent<SagaNodesManager>();
 		saga.missionPlaceholderButton = LevelButtonPrefab();
 		saga.audioOnClick = "SFX/UI/SagaMap/SelectLevel";
@@ -388,7 +393,6 @@ public static class MainMenuScene
 	{
 		GameObject shopObject = Child("Shop", canvas, false);
 		ShopPanel shop = shopObject.AddComponent<ShopPanel>();
-		shopObject.AddComponent<ShopPanelNotifier>();
 		shop.packsScreenContainer = Child("PacksScreen", shopObject);
 		shop.gemsScreenContainer = Child("GemsScreen", shopObject, false);
 		shop.coinsScreenContainer = Child("CoinsScreen", shopObject, false);

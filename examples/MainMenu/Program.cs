@@ -3,14 +3,16 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Linq.Expressions;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The start: boots the main menu as the engine would, then presses the buttons named on the
 /// command line in order and prints what each press did.
-/// Usage: MainMenuHost [--data DIR] [--fresh] [--seconds N] [--no-ota] [--ota URL] [--offline]
-///        [Type.Method | Type.Method:value | Type:n.Method | Key:Alpha4 | Wait:seconds | Open:/Close:/Show:CanvasChild | Quit]...
+/// Usage: MainMenuHost [--data DIR] [--fresh] [--seconds N] [--no-ota] [--ota URL] [--offline] [--screen WxH[@DPI]]
+///        [Type.Method | Type.Method:value,value | Type:n.Method | Key:Alpha4 | Wait:seconds | Open:/Close:/Show:Path | Quit]...
 /// </summary>
 public static class Program
 {
@@ -30,6 +32,7 @@ public static class Program
 			case "--no-ota": noOTA = true; break;
 			case "--ota": otaURL = args[++i]; break;
 			case "--offline": Application.internetReachability = NetworkReachability.NotReachable; break;
+			case "--screen": SetScreen(args[++i]); break;
 			default: presses.Add(args[i]); break;
 			}
 		}
@@ -38,6 +41,7 @@ public static class Program
 			Directory.Delete(dataPath, true);
 
 		Engine.EchoLog = false;
+		Engine.Reset(dataPath);
 		Report report = new Report();
 		MainMenuScene.Boot(dataPath, noOTA, otaURL);
 		Engine.Run(seconds);
@@ -61,13 +65,21 @@ public static class Program
 		return 0;
 	}
 
-	/// <summary>Presses one button: Type.Method[:value] on the first (or n-th) live object of
-	/// the type, Key:Name for a key, Wait:seconds, or Quit.</summary>
+	/// <summary>The screen the game plays on, as WIDTHxHEIGHT or WIDTHxHEIGHT@DPI.</summary>
+	static void SetScreen(string size)
+	{
+		string[] parts = size.Split('x', '@');
+		Screen.width = int.Parse(parts[0]);
+		Screen.height = int.Parse(parts[1]);
+		if (parts.Length > 2)
+			Screen.dpi = float.Parse(parts[2], CultureInfo.InvariantCulture);
+	}
+
+	/// <summary>Presses one button: Type.Method[:value,value...] on the first (or n-th) live
+	/// component of the type in the scene, Key:Name for a key, Wait:seconds, or Quit. A press on
+	/// a component whose object is not active, or whose Button cannot be pressed, is refused.</summary>
 	public static void Press(string press)
 	{
-		string value = null;
-		int colon = press.LastIndexOf(':');
-		int dot = press.LastIndexOf('.');
 		if (press.StartsWith("Key:"))
 		{
 			Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), press.Substring(4)));
@@ -80,16 +92,19 @@ public static class Program
 		}
 		if (press.StartsWith("Open:") || press.StartsWith("Close:") || press.StartsWith("Show:"))
 		{
-			// An object under the Canvas by path: opened or closed as a wired button would, or
-			// shown as the texts of its active parts.
-			Transform t = GameObject.Find("Canvas").transform.Find(press.Substring(press.IndexOf(':') + 1));
+			// An object by path, under the Canvas or from a scene root: opened or closed as a
+			// wired button would, or shown as the texts of its active parts.
+			string path = press.Substring(press.IndexOf(':') + 1);
+			Transform t = Locate(path);
+			if (t == null)
+				throw new ArgumentException("No object " + path + " in the scene");
 			if (press[0] != 'S')
 			{
 				t.gameObject.SetActive(press[0] == 'O');
 				return;
 			}
-			Debug.Log(t.name + " shows " + string.Join(", ", Enumerable.Range(0, t.childCount).Select(i => t.GetChild(i).gameObject).Where(g => g.activeSelf).Select(g => g.name)));
-			foreach (UnityEngine.UI.Text text in t.GetComponentsInChildren<UnityEngine.UI.Text>())
+			Debug.Log(t.name + " at " + t.localPosition + " shows " + string.Join(", ", Enumerable.Range(0, t.childCount).Select(i => t.GetChild(i).gameObject).Where(g => g.activeSelf).Select(g => g.name)));
+			foreach (Text text in t.GetComponentsInChildren<Text>())
 				Debug.Log(text.transform.parent.name + "/" + text.name + ": " + text.text);
 			return;
 		}
@@ -98,13 +113,13 @@ public static class Program
 			Engine.Quit();
 			return;
 		}
-		if (colon > dot)
-		{
-			value = press.Substring(colon + 1);
-			press = press.Substring(0, colon);
-		}
-		string target = press.Substring(0, press.LastIndexOf('.'));
-		string methodName = press.Substring(press.LastIndexOf('.') + 1);
+		int dot = press.IndexOf('.');
+		if (dot < 0)
+			throw new ArgumentException("A press is Type.Method: " + press);
+		int colon = press.IndexOf(':', dot);
+		string[] values = colon < 0 ? new string[0] : press.Substring(colon + 1).Split(',');
+		string target = press.Substring(0, dot);
+		string methodName = colon < 0 ? press.Substring(dot + 1) : press.Substring(dot + 1, colon - dot - 1);
 		int index = -1;
 		if (target.Contains(":"))
 		{
@@ -112,37 +127,88 @@ public static class Program
 			target = target.Substring(0, target.IndexOf(':'));
 		}
 		Type type = typeof(MenuLogic).Assembly.GetType(target);
-		if (type == null)
-			throw new ArgumentException("No script named " + target);
-		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static).FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == (value != null && m.GetParameters().Length > 0 ? 1 : 0))
-			?? type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static).FirstOrDefault(m => m.Name == methodName);
+		if (type == null || !typeof(Component).IsAssignableFrom(type))
+			throw new ArgumentException("No script named " + target + " (presses reach the components in the scene)");
+		MethodInfo[] methods = type.GetMethods(BindingFlags.Public | BindingFlags.Instance).Where(m => m.Name == methodName).ToArray();
+		MethodInfo method = methods.FirstOrDefault(m => m.GetParameters().Count(p => !IsDelegate(p.ParameterType)) == values.Length) ?? methods.FirstOrDefault();
 		if (method == null)
 			throw new ArgumentException("No public method " + target + "." + methodName);
-		object instance = method.IsStatic ? null : Find(type, index);
-		if (!method.IsStatic && instance == null)
+		Component instance = Find(type, index);
+		if (instance == null)
 			throw new ArgumentException("No " + target + (index >= 0 ? ":" + index : "") + " in the scene");
-		object[] arguments = new object[method.GetParameters().Length];
-		if (arguments.Length == 1)
+		Button button = instance.GetComponent<Button>();
+		if (!instance.gameObject.activeInHierarchy || (button != null && !(button.interactable && button.enabled)))
 		{
-			Type paramType = method.GetParameters()[0].ParameterType;
-			arguments[0] = paramType.IsEnum ? Enum.Parse(paramType, value) : Convert.ChangeType(value, paramType, CultureInfo.InvariantCulture);
+			Debug.Log("[Host] " + press + " refused: " + (instance.gameObject.activeInHierarchy ? "its button cannot be pressed" : instance.name + " is not active"));
+			return;
 		}
-		else if (value != null && instance is MenuLogic)
+		ParameterInfo[] parameters = method.GetParameters();
+		object[] arguments = new object[parameters.Length];
+		int next = 0;
+		for (int i = 0; i < parameters.Length; i++)
+		{
+			Type paramType = parameters[i].ParameterType;
+			if (IsDelegate(paramType))
+				arguments[i] = CallbackLogger(paramType, target + "." + methodName + " " + parameters[i].Name);
+			else if (next < values.Length)
+			{
+				string value = values[next++];
+				arguments[i] = paramType.IsEnum ? Enum.Parse(paramType, value) : Convert.ChangeType(value, paramType, CultureInfo.InvariantCulture);
+			}
+			else
+				arguments[i] = parameters[i].HasDefaultValue ? parameters[i].DefaultValue : (paramType.IsValueType ? Activator.CreateInstance(paramType) : null);
+		}
+		if (parameters.Length == 0 && values.Length == 1 && instance is MenuLogic)
 		{
 			// The value goes to the age slider first, as the player drags it before confirming.
-			((MenuLogic)instance).ageSlider.value = float.Parse(value, CultureInfo.InvariantCulture);
+			((MenuLogic)instance).ageSlider.value = float.Parse(values[0], CultureInfo.InvariantCulture);
 		}
 		method.Invoke(instance, arguments);
 	}
 
-	static object Find(Type type, int index)
+	static bool IsDelegate(Type type)
+	{
+		return typeof(Delegate).IsAssignableFrom(type);
+	}
+
+	/// <summary>A callback for a delegate parameter: it logs that it was called, with its
+	/// arguments.</summary>
+	static Delegate CallbackLogger(Type delegateType, string name)
+	{
+		MethodInfo invoke = delegateType.GetMethod("Invoke");
+		ParameterExpression[] parameters = invoke.GetParameters().Select(p => Expression.Parameter(p.ParameterType, p.Name)).ToArray();
+		Expression call = Expression.Call(typeof(Program).GetMethod("CalledBack", BindingFlags.NonPublic | BindingFlags.Static), Expression.Constant(name), Expression.NewArrayInit(typeof(object), parameters.Select(p => Expression.Convert(p, typeof(object)))));
+		Expression body = invoke.ReturnType == typeof(void) ? call : (Expression)Expression.Block(call, Expression.Default(invoke.ReturnType));
+		return Expression.Lambda(delegateType, body, parameters).Compile();
+	}
+
+	static void CalledBack(string name, object[] arguments)
+	{
+		Debug.Log("[Host] " + name + " called back (" + string.Join(", ", arguments) + ")");
+	}
+
+	/// <summary>An object by path: under the Canvas, else from a scene root's name.</summary>
+	static Transform Locate(string path)
+	{
+		GameObject canvas = GameObject.Find("Canvas");
+		Transform found = canvas == null ? null : canvas.transform.Find(path);
+		if (found != null)
+			return found;
+		string[] parts = path.Split(new[] { '/' }, 2);
+		GameObject root = Engine.SceneRoots.FirstOrDefault(r => r.name == parts[0]);
+		return root == null || parts.Length == 1 ? (root == null ? null : root.transform) : root.transform.Find(parts[1]);
+	}
+
+	static Component Find(Type type, int index)
 	{
 		List<Component> found = new List<Component>();
 		foreach (GameObject root in Engine.SceneRoots)
 			found.AddRange(root.GetComponentsInChildren<Component>(true).Where(c => type.IsInstanceOfType(c)));
 		if (type == typeof(LevelButton))
 			return found.FirstOrDefault(c => ((LevelButton)c).levelID == Math.Max(index, 0));
-		return index < 0 ? found.FirstOrDefault() : (index < found.Count ? found[index] : null);
+		if (index < 0)
+			return found.FirstOrDefault(c => c.gameObject.activeInHierarchy) ?? found.FirstOrDefault();
+		return index < found.Count ? found[index] : null;
 	}
 
 	/// <summary>Prints what happened since the last report: the log, the audio events, scene
@@ -181,19 +247,19 @@ public static class Program
 		static IEnumerable<string> OpenScreens()
 		{
 			GameObject canvas = GameObject.Find("Canvas");
-			if (canvas == null)
-				return new[] { "(scene " + Engine.ActiveScene + ")" };
 			List<string> open = new List<string>();
-			foreach (GameObject screen in canvas.transform.Find("Panels") == null ? new GameObject[0] : Children(canvas.transform.Find("Panels")))
+			if (canvas == null)
+				open.Add("(scene " + Engine.ActiveScene + ")");
+			else
 			{
-				if (screen.activeSelf)
-					open.Add(screen.name.Replace("Panel_", ""));
+				Transform panels = canvas.transform.Find("Panels");
+				if (panels != null)
+					open.AddRange(Children(panels).Where(g => g.activeSelf).Select(g => g.name.Replace("Panel_", "")));
+				open.AddRange(Children(canvas.transform).Where(g => g.activeSelf && g.name != "Panels" && g.name != "Camera_UI" && g.name != "MenuLogic").Select(g => g.name));
 			}
-			foreach (GameObject screen in Children(canvas.transform))
-			{
-				if (screen.activeSelf && screen.name != "Panels" && screen.name != "Camera_UI" && screen.name != "MenuLogic")
-					open.Add(screen.name);
-			}
+			// Outside the Canvas: the active parts of the scene's other objects, such as the fuel doober.
+			foreach (GameObject root in Engine.SceneRoots.Where(r => r != canvas && r.name != "Managers"))
+				open.AddRange(Children(root.transform).Where(g => g.activeSelf).Select(g => root.name + "/" + g.name));
 			return open;
 		}
 

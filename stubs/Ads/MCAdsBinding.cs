@@ -1,4 +1,6 @@
-// Stand-in for the mobile ad SDK: the calls into the ad service (no network; every initialised unit is loaded).
+// Stand-in for the mobile ad SDK: the calls into the ad service (no network; every initialised unit
+// is loaded, and says so on the next frame, as the SDK does once an ad has loaded).
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -23,6 +25,7 @@ namespace Cytera.MobileConnector.Ads
 			rewardedUnits.Clear();
 			interstitialUnits.Clear();
 			Calls.Clear();
+			MCAdsCallbacks.Clear();
 			AppId = null;
 			GuestAge = 0;
 			GuestIsPayer = false;
@@ -57,7 +60,7 @@ namespace Cytera.MobileConnector.Ads
 				if (string.IsNullOrEmpty(adUnit))
 					continue;
 				rewardedUnits.Add(adUnit);
-				MCAdsManager.RaiseRewardedVideoDidLoad(adUnit);
+				MCAdsCallbacks.Later(MCAdsManager.RaiseRewardedVideoDidLoad, adUnit);
 			}
 		}
 
@@ -71,7 +74,7 @@ namespace Cytera.MobileConnector.Ads
 				if (string.IsNullOrEmpty(adUnit))
 					continue;
 				interstitialUnits.Add(adUnit);
-				MCAdsManager.RaiseInterstitialDidLoad(adUnit);
+				MCAdsCallbacks.Later(MCAdsManager.RaiseInterstitialDidLoad, adUnit);
 			}
 		}
 
@@ -135,6 +138,38 @@ namespace Cytera.MobileConnector.Ads
 		static string Join(string[] items)
 		{
 			return items == null ? "(none)" : string.Join(", ", items);
+		}
+	}
+
+	// The SDK's messages back into the game: an object kept across scenes that raises each one on
+	// the frame after it was queued.
+	public class MCAdsCallbacks : MonoBehaviour
+	{
+		static MCAdsCallbacks instance;
+		static readonly List<KeyValuePair<Action<string>, string>> queued = new List<KeyValuePair<Action<string>, string>>();
+
+		internal static void Later(Action<string> raise, string adUnit)
+		{
+			if (!instance)
+			{
+				GameObject go = new GameObject("MCAdsCallbacks");
+				DontDestroyOnLoad(go);
+				instance = go.AddComponent<MCAdsCallbacks>();
+			}
+			queued.Add(new KeyValuePair<Action<string>, string>(raise, adUnit));
+		}
+
+		internal static void Clear()
+		{
+			queued.Clear();
+		}
+
+		void Update()
+		{
+			KeyValuePair<Action<string>, string>[] due = queued.ToArray();
+			queued.Clear();
+			foreach (KeyValuePair<Action<string>, string> message in due)
+				message.Key(message.Value);
 		}
 	}
 }

@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine (not rebuilt): the UI components (UnityEngine.UI) and UnityEvent.
-// Nothing is drawn; the values are kept so a host can read what a screen shows.
+// Nothing is drawn; the values are kept so a host can read what a screen shows. An event is
+// serialized: Instantiate gives each copy an event of its own, without the listeners added in code.
+using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
 
@@ -7,6 +9,7 @@ namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
 
+	[Serializable]
 	public class UnityEvent
 	{
 		readonly List<UnityAction> listeners = new List<UnityAction>();
@@ -81,6 +84,7 @@ namespace UnityEngine.UI
 
 	public class Button : Selectable
 	{
+		[Serializable]
 		public class ButtonClickedEvent : UnityEvent { }
 
 		public ButtonClickedEvent onClick = new ButtonClickedEvent();
