@@ -134,16 +134,27 @@ public class AudioTests
 		Assert.True(Audio.McQueenComponent.IsStopped && Audio.JacksonComponent.IsStopped);
 	}
 
-	[Fact]
-	public void CarAndLevelAudioPrefabsLoaded()
+	static string Clip(string audioObject)
 	{
-		TestScene.Boot();
+		return GameObject.Find(audioObject).GetComponent<AudioSource>().clip.name;
+	}
+
+	[Fact]
+	public void CarAndLevelAudioPrefabsReloadTheirClips()
+	{
+		TestScene.Boot(null, ota: true);
+		Assert.True(Engine.RunUntil(() => AssetBundleLoader.Instance.bundlesDownloaded, 10f));
 		Garage.instance.RefreshCar();
 		Global.CurrentLevelInfo.enviromentName = "Tutorial_01";
 		Audio.CarFabricComponent();
 		Audio.LevelFabricComponent();
-		Assert.NotNull(GameObject.Find("Audio_Character_McQueen(Clone)"));
-		Assert.NotNull(GameObject.Find("Audio_RadiatorSprings(Clone)"));
+		Garage.instance.SetNewCarIndex(1);
+		Garage.instance.RefreshCar();
+		Audio.CarFabricComponent();
+		Engine.Frame();
+		Assert.Equal("Engine_McQueen", Clip("Audio_Character_McQueen(Clone)"));
+		Assert.StartsWith("Crowd_", Clip("Audio_RadiatorSprings(Clone)"));
+		Assert.Equal("Blank", Clip("Audio_Character_Cruz(Clone)"));
 	}
 
 	[Fact]
@@ -192,25 +203,6 @@ public class AudioTests
 		CarAnimAudio anim = Global.CurrentCarObject.GetComponent<CarAnimAudio>();
 		Assert.Equal(new[] { "PlaySound SFX/Anims/Character_Cruz/Land", "PlaySound SFX/Anims/Character_Cruz/Garage" },
 			Posts(() => { anim.LandAudio(); anim.GarageSFX(); }));
-	}
-
-	[Fact]
-	public void EmptyAudioSourcesFilledAndClipsKept()
-	{
-		TestScene.Boot();
-		GameObject empty = new GameObject("Empty");
-		empty.AddComponent<ReloadAudioFromAssetBundle>().audioPath = "Sound/Clips/Blank";
-		GameObject set = new GameObject("Set");
-		AudioClip mine = new AudioClip();
-		set.AddComponent<Fabric.AudioComponent>().AudioSource.clip = mine;
-		set.AddComponent<ReloadAudioFromAssetBundle>().audioPath = "Sound/Clips/Blank";
-		ReloadRandomAudioFromAssetBundle random = new GameObject("Random").AddComponent<ReloadRandomAudioFromAssetBundle>();
-		random.audioPaths = new[] { "Sound/Clips/Blank" };
-		random.audioBundles = new[] { "audioother" };
-		Engine.Frame();
-		Assert.Equal("Blank", empty.GetComponent<AudioSource>().clip.name);
-		Assert.Same(mine, set.GetComponent<AudioSource>().clip);
-		Assert.Equal("Blank", random.GetComponent<AudioSource>().clip.name);
 	}
 
 	[Fact]

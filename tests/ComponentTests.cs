@@ -222,8 +222,8 @@ public class ComponentTests
 		links.OpenURL_EULA();
 		links.OpenURL_MoreNick();
 		links.OpenURL_SeeTheMovie();
-		Make<URLOpen>(u => u.urlToOpen = "https://example.com/x").UrlToOpen();
-		Assert.Equal(new[] { links.url_privacy, links.url_eula, links.url_moreNick, links.url_seeTheMovie, "https://example.com/x" }, Engine.OpenedURLs);
+		TestScene.Find<URLOpen>().UrlToOpen();
+		Assert.Equal(new[] { links.url_privacy, links.url_eula, links.url_moreNick, links.url_seeTheMovie, "https://example.com/support" }, Engine.OpenedURLs);
 
 		links.gameObject.SetActive(true);
 		GameObject settings = links.transform.Find("SettingsScreen").gameObject, credits = links.transform.Find("CreditsScreen").gameObject;

@@ -31,6 +31,7 @@ public class ShopTests
 		Assert.False(shop.packsScreenContainer.activeSelf);
 		ShopDeal deal = shop.deals[0];
 		Assert.Equal("Starter Pack", deal.nameText.text);
+		Assert.Equal(new[] { "StarterPack_1", "Character_Cruz" }, new[] { deal.image1.sprite.name, deal.image2.sprite.name });
 		Assert.Equal(string.Format("{0:n0} Lugnuts\n50 Lightning Bolts\n3 x Blueprints (Cruz)\n", 5000), deal.contentsText.text);
 		Assert.EndsWith("6 x Blueprints (Jackson Storm)\n3 x Power-ups\n", shop.deals[1].contentsText.text);
 		Assert.Equal("", deal.costText.text);

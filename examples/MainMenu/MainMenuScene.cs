@@ -9,11 +9,15 @@ using UnityEngine.Audio;
 /// <summary>
 /// Plays the engine's part for the main menu: builds the scenes' objects in code, as the engine
 /// would load them, with the references the scripts read wired. "Splash" holds the managers that
-/// last across scenes and loads "MainMenu"; "Interum" holds the InterimScene.
+/// last across scenes and loads "MainMenu"; "Interum" holds the InterimScene; any other scene is a
+/// level's race scene.
 /// </summary>
 public static class MainMenuScene
 {
 	public static readonly string[] CarNames = { "Character_McQueen", "Character_Cruz", "Character_JacksonStorm", "Character_DJ", "Character_Mater", "Character_RiverScott", "Character_Ramone", "Character_Louise", "Character_Broadside", "Character_APB" };
+
+	/// <summary>The car prefabs the garage holds, kept for the race scenes.</summary>
+	static Car[] carPrefabs;
 
 	/// <summary>The content server's address: the copy of stubs/ota beside the build.</summary>
 	public static string LocalOtaURL { get { return new Uri(Path.Combine(AppContext.BaseDirectory, "ota") + "/").AbsoluteUri; } }
@@ -30,6 +34,7 @@ public static class MainMenuScene
 		UnityEngine.Random.InitState(1);
 		Engine.RegisterScene("MainMenu", BuildMenu);
 		Engine.RegisterScene("Interum", () => new GameObject("Interim").AddComponent<InterimScene>());
+		Engine.RegisterScene("*", BuildRace);
 		Engine.Load(() => BuildSplash(forceNoOTA, otaURL ?? LocalOtaURL));
 		Engine.Frame();
 		Engine.Frame();
@@ -111,6 +116,7 @@ public static class MainMenuScene
 		Garage garage = menuObject.AddComponent<Garage>();
 		menuObject.AddComponent<GraphicRaycaster>();
 		garage.cars = cars;
+		carPrefabs = cars;
 
 		// Panels, in PanelID order.
 		GameObject panelsObject = Child("Panels", canvas);
@@ -269,6 +275,9 @@ public static class MainMenuScene
 		levelUp.carName = Label("Txt_CarName", levelUpPanel);
 		levelUp.levelledUpText = Child("Txt_LevelledUp", levelUpPanel, false);
 		levelUp.unlockedText = Child("Txt_Unlocked", levelUpPanel, false);
+		GameObject carPicture = Child("CarPicture", levelUpPanel);
+		carPicture.AddComponent<Image>();
+		carPicture.AddComponent<CharacterArtSwap>().carSprites = CarArt("Portrait_", true);
 
 		// OTA popup and load screen
 		GameObject otaPanel = panel[(int)PanelID.OTAPopup];
@@ -286,6 +295,7 @@ public static class MainMenuScene
 		links.url_eula = "https://example.com/eula";
 		links.url_moreNick = "https://example.com/more";
 		links.url_seeTheMovie = "https://example.com/movie";
+		MakeButton("Btn_Support", options).gameObject.AddComponent<URLOpen>().urlToOpen = "https://example.com/support";
 		Child("Btn_ClearOTACache", options).AddComponent<ClearOTACacheButton>();
 		Child("Btn_ToggleOTA", options).AddComponent<ToggleOTALocalLevels>().buttonText = Label("Txt_Toggle", options);
 		UIToggleManager tabs = Child("Tabs", options).AddComponent<UIToggleManager>();
@@ -343,6 +353,11 @@ public static class MainMenuScene
 		details.bossNameText = Label("Txt_BossName", details.bossPanel);
 		details.bossProgressNodes = Animators("BossNode", details.bossPanel, 3);
 		details.bossRaceSeconds = new GameObject[] { Child("Seconds1", details.bossPanel), Child("Seconds2", details.bossPanel), Child("Seconds3", details.bossPanel) };
+		GameObject bossPicture = Child("BossPicture", details.bossPanel);
+		bossPicture.AddComponent<RawImage>();
+		CharacterTextureSwap bossArt = bossPicture.AddComponent<CharacterTextureSwap>();
+		bossArt.checksEnemyCar = true;
+		bossArt.carSprites = CarArt("Boss_", false);
 
 		GameObject preRace = Child("PreRace", root);
 		details.playButton = MakeButton("Btn_Play", preRace);
@@ -360,6 +375,71 @@ public static class MainMenuScene
 		details.changeCarButtons = new GameObject[] { MakeButton("Btn_PrevCar", preRace).gameObject, MakeButton("Btn_NextCar", preRace).gameObject };
 		details.fuelDoober = Child("FuelDooberAnchor", preRace).transform;
 		Child("StartButton", preRace).AddComponent<Button>().gameObject.AddComponent<LockedStartButton>();
+	}
+
+	/// <summary>A picture of each car: a texture, or a sprite (McQueen's sprite is left empty, so
+	/// CharacterArtSwap takes it from the "uisprites" bundle).</summary>
+	static CarSprite[] CarArt(string prefix, bool sprites)
+	{
+		CarSprite[] art = new CarSprite[CarNames.Length];
+		for (int i = 0; i < CarNames.Length; i++)
+		{
+			art[i] = new CarSprite();
+			art[i].carName = CarNames[i];
+			if (!sprites)
+				art[i].texture = Named(new Texture2D(64, 64), prefix + CarNames[i]);
+			else if (i > 0)
+				art[i].carSprite = BlankSprite(prefix + CarNames[i], 64);
+		}
+		return art;
+	}
+
+	/// <summary>A level's race scene, as the engine loads it: the player's car (the car selected
+	/// in the garage), its speedo, and the results screen, off until the race ends. The race
+	/// itself is not in this project: Drive and Finish stand in for it.</summary>
+	static void BuildRace()
+	{
+		// The car object's name is the car's prefab name; the first car when none was shown.
+		string carName = ReferenceEquals(Global.CurrentCarObject, null) ? CarNames[0] : Global.CurrentCarObject.name;
+		Car car = UnityEngine.Object.Instantiate(Array.Find(carPrefabs, c => c.carPrefabName == carName));
+		car.name = carName;
+		car.gameObject.AddComponent<Driver>();
+		Car.currentPlayer = car;
+
+		GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
+		SpeedoController speedo = Child("Speedo", canvas).AddComponent<SpeedoController>();
+		speedo.needleParent = Child("Needle", speedo.gameObject).transform;
+		speedo.txtSpeed = Label("Txt_Speed", speedo.gameObject);
+		speedo.txtMeasureType = Label("Txt_MeasureType", speedo.gameObject);
+		GameObject results = Child("Results", canvas, false);
+		Child("Confetti", results).AddComponent<Confetti>();
+		MakeButton("Btn_ClaimRewards", results).gameObject.AddComponent<ClaimRewardsButton>();
+		Button continueButton = MakeButton("Btn_Continue", results);
+		continueButton.gameObject.AddComponent<ContinueWithCurrencyButton>().buttonText = Label("Txt_Continue", continueButton.gameObject);
+	}
+
+	/// <summary>Stands in for the race: the player's car drives at this speed (m/s) each frame.</summary>
+	public static void Drive(float metresPerSecond)
+	{
+		Car.currentPlayer.GetComponent<Driver>().speed = metresPerSecond;
+	}
+
+	/// <summary>Stands in for the race's end: the car's milestone score, then the results screen.</summary>
+	public static void Finish(float score)
+	{
+		Car.currentPlayer.milestoneScore = score;
+		GameObject.Find("Canvas").transform.Find("Results").gameObject.SetActive(true);
+	}
+
+	/// <summary>Moves the car along x at its speed, as the race drives it.</summary>
+	public class Driver : MonoBehaviour
+	{
+		public float speed;
+
+		void Update()
+		{
+			transform.position += new Vector3(speed * Time.deltaTime, 0, 0);
+		}
 	}
 
 	/// <summary>The level-button prefab the saga map spawns, with the children LevelButton finds

@@ -12,7 +12,8 @@ using UnityEngine.UI;
 /// The start: boots the main menu as the engine would, then presses the buttons named on the
 /// command line in order and prints what each press did.
 /// Usage: MainMenuHost [--data DIR] [--fresh] [--seconds N] [--no-ota] [--ota URL] [--offline] [--screen WxH[@DPI]]
-///        [Type.Method | Type.Method:value,value | Type:n.Method | Key:Alpha4 | Wait:seconds | Open:/Close:/Show:Path | Quit]...
+///        [Type.Method | Type.Method:value,value | Type:n.Method | Key:Alpha4 | Wait:seconds | Open:/Close:/Show:Path
+///         | Drive:metresPerSecond | Finish:score | Quit]...
 /// </summary>
 public static class Program
 {
@@ -104,8 +105,26 @@ public static class Program
 				return;
 			}
 			Debug.Log(t.name + " at " + t.localPosition + " shows " + string.Join(", ", Enumerable.Range(0, t.childCount).Select(i => t.GetChild(i).gameObject).Where(g => g.activeSelf).Select(g => g.name)));
-			foreach (Text text in t.GetComponentsInChildren<Text>())
-				Debug.Log(text.transform.parent.name + "/" + text.name + ": " + text.text);
+			foreach (Component part in t.GetComponentsInChildren<Component>())
+			{
+				// The texts, the pictures set and the clips of its active parts.
+				string shown = part is Text ? ((Text)part).text
+					: part is Image && ((Image)part).sprite != null ? "sprite " + ((Image)part).sprite.name
+					: part is RawImage && ((RawImage)part).texture != null ? "texture " + ((RawImage)part).texture.name
+					: part is AudioSource ? "clip " + (((AudioSource)part).clip == null ? "(none)" : ((AudioSource)part).clip.name) : null;
+				if (shown != null)
+					Debug.Log((part.transform.parent == null ? "" : part.transform.parent.name + "/") + part.name + ": " + shown);
+			}
+			return;
+		}
+		if (press.StartsWith("Drive:") || press.StartsWith("Finish:"))
+		{
+			// The race is not in this project: these two stand in for it in a level's scene.
+			float value = float.Parse(press.Substring(press.IndexOf(':') + 1), CultureInfo.InvariantCulture);
+			if (press[0] == 'D')
+				MainMenuScene.Drive(value);
+			else
+				MainMenuScene.Finish(value);
 			return;
 		}
 		if (press == "Quit")

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine (not rebuilt): assets read by path from the Resources folder copied
 // beside the build, and from bundle files (zips). .txt/.csv/.json are TextAssets, .png a Texture2D
 // (size from its header) or a Sprite, .wav/.ogg an AudioClip, and .prefab a blank GameObject that
-// carries the components whose type names the file lists, one a line (a placeholder for art).
+// carries the components whose type names the file lists, one a line, each with the serialized
+// values it is given as field=value (a list comma separated, an asset by its Resources path).
 // A missing asset gives null, as in Unity.
 using System;
 using System.Collections.Generic;
@@ -275,14 +276,27 @@ namespace UnityEngine
 			Engine.MakePrefab(go);
 			foreach (string line in text.Split('\n'))
 			{
-				string typeName = line.Trim();
-				if (typeName.Length == 0 || typeName.StartsWith("#"))
+				string[] parts = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+				if (parts.Length == 0 || parts[0].StartsWith("#"))
 					continue;
-				Type type = FindComponentType(typeName);
+				Type type = FindComponentType(parts[0]);
 				if (type == null)
-					Debug.LogError("Prefab " + name + ": no component type " + typeName);
-				else
-					go.AddComponent(type);
+				{
+					Debug.LogError("Prefab " + name + ": no component type " + parts[0]);
+					continue;
+				}
+				Component component = go.GetComponent(type) ?? go.AddComponent(type);
+				for (int i = 1; i < parts.Length; i++)
+				{
+					string[] pair = parts[i].Split(new[] { '=' }, 2);
+					System.Reflection.FieldInfo field = type.GetField(pair[0]);
+					object value = pair[1];
+					if (field.FieldType == typeof(string[]))
+						value = pair[1].Split(',');
+					else if (typeof(Object).IsAssignableFrom(field.FieldType))
+						value = Resources.Load(pair[1], field.FieldType);
+					field.SetValue(component, value);
+				}
 			}
 			return go;
 		}

@@ -83,6 +83,8 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>The code that builds a scene when it loads; "*" builds any scene that has none
+		/// of its own.</summary>
 		public static void RegisterScene(string sceneName, Action build)
 		{
 			sceneBuilders[sceneName] = build;
@@ -422,7 +424,7 @@ namespace UnityEngine
 			LoadedScenes.Add(sceneName);
 			Debug.Log("[Scene] Loaded " + sceneName);
 			Action build;
-			if (sceneBuilders.TryGetValue(sceneName, out build))
+			if (sceneBuilders.TryGetValue(sceneName, out build) || sceneBuilders.TryGetValue("*", out build))
 				Load(build);
 		}
 
