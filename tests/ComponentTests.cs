@@ -133,7 +133,7 @@ public class ComponentTests
 		TestScene.Boot(null, true);
 		Assert.True(Engine.RunUntil(() => { System.Threading.Thread.Sleep(5); return AssetBundleLoader.Instance.bundlesDownloaded; }, 90));
 		Garage.instance.ShowGarage(true);
-		Sprite cruz = Sprite.Create(new Texture2D(8, 8), new Rect(0, 0, 8, 8), Vector2.zero);
+		Sprite cruz = Sprite.Create(new Texture2D(8, 8), new Rect(0, 0, 8, 8), new Vector2());
 		Texture2D tex = new Texture2D(2, 2);
 		CarSprite[] art = { new CarSprite { carName = "Character_McQueen", texture = tex }, new CarSprite { carName = "Character_Cruz", carSprite = cruz } };
 

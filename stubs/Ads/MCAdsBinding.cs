@@ -14,10 +14,7 @@ namespace Cytera.MobileConnector.Ads
 		// Every call in order, e.g. "ShowRewardedVideo unit", for a host or test to read.
 		public static readonly List<string> Calls = new List<string>();
 
-		public static string AppId { get; private set; }
 		public static int GuestAge { get; private set; }
-		public static bool GuestIsPayer { get; private set; }
-		public static bool RewardedVideoPaused { get; private set; }
 
 		// Starts the ad stand-in fresh: no units, no calls, no guest details. Subscribers stay.
 		public static void Reset()
@@ -26,16 +23,12 @@ namespace Cytera.MobileConnector.Ads
 			interstitialUnits.Clear();
 			Calls.Clear();
 			MCAdsCallbacks.Clear();
-			AppId = null;
 			GuestAge = 0;
-			GuestIsPayer = false;
-			RewardedVideoPaused = false;
 		}
 
 		public static void ReportApplicationOpen(string appId)
 		{
 			Log("ReportApplicationOpen " + appId);
-			AppId = appId;
 		}
 
 		public static void SetGuestAge(int age)
@@ -47,7 +40,6 @@ namespace Cytera.MobileConnector.Ads
 		public static void SetGuestIsPayer(bool isPayer)
 		{
 			Log("SetGuestIsPayer " + isPayer);
-			GuestIsPayer = isPayer;
 		}
 
 		public static void InitializeRewardedVideo(string[] adUnitIds)
@@ -120,13 +112,11 @@ namespace Cytera.MobileConnector.Ads
 		public static void PauseRewardedVideo()
 		{
 			Log("PauseRewardedVideo");
-			RewardedVideoPaused = true;
 		}
 
 		public static void ResumeRewardedVideo()
 		{
 			Log("ResumeRewardedVideo");
-			RewardedVideoPaused = false;
 		}
 
 		static void Log(string entry)

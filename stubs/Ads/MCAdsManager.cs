@@ -17,13 +17,11 @@ namespace Cytera.MobileConnector.Ads
 		public static event Action<string> interstitialDidDismissEvent;
 
 		internal static void RaiseRewardedVideoDidLoad(string adUnit) { Raise(rewardedVideoAdDidLoadAdEvent, adUnit); }
-		internal static void RaiseRewardedVideoDidFailToLoad(string adUnit) { Raise(rewardedVideoAdDidFailToLoadEvent, adUnit); }
 		internal static void RaiseRewardedVideoDidAppear(string adUnit) { Raise(rewardedVideoAdDidAppearEvent, adUnit); }
 		internal static void RaiseRewardedVideoDidDisappear(string adUnit) { Raise(rewardedVideoAdDidDisappearEvent, adUnit); }
 		internal static void RaiseRewardedVideoShouldReward(string adUnit) { Raise(rewardedVideoAdShouldRewardEvent, adUnit); }
 
 		internal static void RaiseInterstitialDidLoad(string adUnit) { Raise(interstitialDidLoadAdEvent, adUnit); }
-		internal static void RaiseInterstitialDidFailToLoad(string adUnit) { Raise(interstitialDidFailToLoadAdEvent, adUnit); }
 		internal static void RaiseInterstitialWillAppear(string adUnit) { Raise(interstitialWillAppearAdEvent, adUnit); }
 		internal static void RaiseInterstitialDidDismiss(string adUnit) { Raise(interstitialDidDismissEvent, adUnit); }
 

@@ -62,11 +62,6 @@ namespace Fabric
 
 		public bool IsEventActive(string eventName, GameObject parentGameObject)
 		{
-			return IsPlaying(eventName);
-		}
-
-		public bool IsPlaying(string eventName)
-		{
 			return !string.IsNullOrEmpty(eventName) && active.Contains(eventName);
 		}
 	}

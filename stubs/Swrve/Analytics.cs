@@ -1,133 +1,100 @@
-// Stand-in for the Swrve analytics service: the event records the game hands to SwrveManager.
+// Stand-in for the Swrve analytics service: the event records the game hands to SwrveManager. Each
+// keeps only its values as the text that SwrveManager logs.
 namespace ALVOVIA.Platforms.SwrveManager.Analytics
 {
 	public class ActionAnalytics
 	{
-		public readonly string name, category;
-		public readonly int value;
-		public readonly string detail1, detail2, detail3, location;
+		readonly string text;
 
 		public ActionAnalytics(string name, string category, int value, string detail1, string detail2, string detail3, string location)
 		{
-			this.name = name;
-			this.category = category;
-			this.value = value;
-			this.detail1 = detail1;
-			this.detail2 = detail2;
-			this.detail3 = detail3;
-			this.location = location;
+			text = string.Join(", ", name, category, value, detail1, detail2, detail3, location);
 		}
 
 		public override string ToString()
 		{
-			return string.Join(", ", name, category, value, detail1, detail2, detail3, location);
+			return text;
 		}
 	}
 
 	public class NavigationActionAnalytics
 	{
-		public readonly string action, location;
+		readonly string text;
 
 		public NavigationActionAnalytics(string action, string location)
 		{
-			this.action = action;
-			this.location = location;
+			text = action + ", " + location;
 		}
 
 		public override string ToString()
 		{
-			return action + ", " + location;
+			return text;
 		}
 	}
 
 	public class FunnelStepsAnalytics
 	{
-		public readonly string funnel;
-		public readonly int step;
-		public readonly string stepName;
+		readonly string text;
 
 		public FunnelStepsAnalytics(string funnel, int step, string stepName)
 		{
-			this.funnel = funnel;
-			this.step = step;
-			this.stepName = stepName;
+			text = funnel + ", " + step + ", " + stepName;
 		}
 
 		public override string ToString()
 		{
-			return funnel + ", " + step + ", " + stepName;
+			return text;
 		}
 	}
 
 	public class TimingAnalytics
 	{
-		public readonly int timePlayed;
-		public readonly string funnel;
-		public readonly int step;
-		public readonly string stepName;
+		readonly string text;
 
 		public TimingAnalytics(int timePlayed, string funnel, int step, string stepName)
 		{
-			this.timePlayed = timePlayed;
-			this.funnel = funnel;
-			this.step = step;
-			this.stepName = stepName;
+			text = timePlayed + ", " + funnel + ", " + step + ", " + stepName;
 		}
 
 		public override string ToString()
 		{
-			return timePlayed + ", " + funnel + ", " + step + ", " + stepName;
+			return text;
 		}
 	}
 
 	public class PurchaseAnalytics
 	{
-		public readonly string item;
-		public readonly float cost;
-		public readonly int quantity;
-		public readonly string currency, type;
-		public readonly int levelIndex;
-		public readonly string car, starLevel, level;
+		readonly string text;
 
 		public PurchaseAnalytics(string item, float cost, int quantity, string currency, string type, int levelIndex, string car, string starLevel)
-			: this(item, cost, quantity, currency, type, levelIndex, car, starLevel, null)
 		{
+			text = string.Join(", ", item, cost, quantity, currency, type, levelIndex, car, starLevel);
 		}
 
 		public PurchaseAnalytics(string item, float cost, int quantity, string currency, string type, int levelIndex, string car, string starLevel, string level)
+			: this(item, cost, quantity, currency, type, levelIndex, car, starLevel)
 		{
-			this.item = item;
-			this.cost = cost;
-			this.quantity = quantity;
-			this.currency = currency;
-			this.type = type;
-			this.levelIndex = levelIndex;
-			this.car = car;
-			this.starLevel = starLevel;
-			this.level = level;
+			text += ", " + level;
 		}
 
 		public override string ToString()
 		{
-			string text = string.Join(", ", item, cost, quantity, currency, type, levelIndex, car, starLevel);
-			return level == null ? text : text + ", " + level;
+			return text;
 		}
 	}
 
 	public class AdActionAnalytics
 	{
-		public readonly string adType, placement, action;
+		readonly string text;
 
 		public AdActionAnalytics(string adType, string placement, string action)
 		{
-			this.adType = adType;
-			this.placement = placement;
-			this.action = action;
+			text = adType + ", " + placement + ", " + action;
 		}
 
 		public override string ToString()
 		{
-			return adType + ", " + placement + ", " + action;
+			return text;
 		}
 	}
 }

@@ -1,5 +1,4 @@
 // Stand-in for the Swrve analytics service: the scene object that logs analytics events (no network).
-using System.Collections.Generic;
 using UnityEngine;
 using ALVOVIA.Platforms.SwrveManager.Analytics;
 
@@ -8,9 +7,6 @@ namespace ALVOVIA.Platforms.SwrveManager
 	public class SwrveManager : MonoBehaviour
 	{
 		public static SwrveManager instance;
-
-		// Every event logged, in order, as "Kind: values", for a host or test to read.
-		public List<string> Events = new List<string>();
 
 		readonly SwrveResourceManager resourceManager = new SwrveResourceManager();
 
@@ -67,9 +63,7 @@ namespace ALVOVIA.Platforms.SwrveManager
 
 		void Record(string kind, object values)
 		{
-			string entry = kind + ": " + values;
-			Events.Add(entry);
-			Debug.Log("[Swrve] " + entry);
+			Debug.Log("[Swrve] " + kind + ": " + values);
 		}
 	}
 }

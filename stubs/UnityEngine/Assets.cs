@@ -15,17 +15,14 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text { get; private set; }
-		public byte[] bytes { get; private set; }
 
 		public TextAsset(string text)
 		{
 			this.text = text;
-			bytes = Encoding.UTF8.GetBytes(text);
 		}
 
 		internal TextAsset(byte[] data)
 		{
-			bytes = data;
 			text = Encoding.UTF8.GetString(data).TrimStart('\uFEFF');
 		}
 	}
@@ -48,15 +45,11 @@ namespace UnityEngine
 	public class Sprite : Object
 	{
 		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
 			Sprite s = new Sprite();
 			s.texture = texture;
-			s.rect = rect;
-			s.pivot = pivot;
 			s.name = texture != null ? texture.name : string.Empty;
 			return s;
 		}
@@ -185,11 +178,6 @@ namespace UnityEngine
 		public Object LoadAsset(string name)
 		{
 			return LoadAsset(name, typeof(Object));
-		}
-
-		public T LoadAsset<T>(string name) where T : Object
-		{
-			return LoadAsset(name, typeof(T)) as T;
 		}
 
 		public Object LoadAsset(string name, Type type)

@@ -58,9 +58,6 @@ namespace UnityEngine
 				copy.AddComponent<RectTransform>();
 				RectTransform copyRect = (RectTransform)copy.transform;
 				copyRect.offsetMin = rect.offsetMin;
-				copyRect.offsetMax = rect.offsetMax;
-				copyRect.anchoredPosition = rect.anchoredPosition;
-				copyRect.sizeDelta = rect.sizeDelta;
 			}
 			copy.transform.localPosition = source.transform.localPosition;
 			copy.transform.localScale = source.transform.localScale;

@@ -21,11 +21,6 @@ namespace UnityEngine
 			triggers.Add(name);
 		}
 
-		public void ResetTrigger(string name)
-		{
-			triggers.Remove(name);
-		}
-
 		public void SetBool(string name, bool value)
 		{
 			bools[name] = value;
@@ -40,20 +35,11 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		public bool isPlaying { get; private set; }
-
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
 	}
 
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f;
-		public bool isPlaying { get; private set; }
-
-		public void Play() { isPlaying = clip != null; }
-		public void Stop() { isPlaying = false; }
 	}
 
 	public class AudioListener : Behaviour

@@ -29,7 +29,6 @@ namespace UnityEngine
 		public static readonly List<string> Log = new List<string>();
 		/// <summary>Whether Debug output is also written to the console.</summary>
 		public static bool EchoLog = true;
-		public static event Action<LogType, string> LogMessage;
 		/// <summary>Scenes loaded so far, in order; the last is the active one.</summary>
 		public static readonly List<string> LoadedScenes = new List<string>();
 		/// <summary>Addresses given to Application.OpenURL.</summary>
@@ -179,15 +178,6 @@ namespace UnityEngine
 					Call(b, "OnApplicationQuit");
 			}
 			PlayerPrefs.Save();
-		}
-
-		public static void Pause(bool paused)
-		{
-			foreach (Behaviour b in behaviours.ToArray())
-			{
-				if (!b.destroyed && b.awoken)
-					Call(b, "OnApplicationPause", paused);
-			}
 		}
 
 		public static IEnumerable<GameObject> SceneRoots { get { return roots.ToArray(); } }
@@ -434,9 +424,6 @@ namespace UnityEngine
 			Log.Add(line);
 			if (EchoLog)
 				Console.WriteLine(line);
-			Action<LogType, string> handler = LogMessage;
-			if (handler != null)
-				handler(type, message);
 		}
 	}
 

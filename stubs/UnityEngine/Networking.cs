@@ -30,7 +30,6 @@ namespace UnityEngine.Networking
 		public bool isNetworkError { get; private set; }
 		public bool isHttpError { get; private set; }
 		public string error { get; private set; }
-		public long responseCode { get; private set; }
 		public float downloadProgress { get { return isDone ? 1f : 0f; } }
 
 		public static UnityWebRequest Get(string uri)
@@ -49,17 +48,15 @@ namespace UnityEngine.Networking
 				if (uri.IsFile)
 				{
 					downloadHandler.data = File.ReadAllBytes(uri.LocalPath);
-					responseCode = 200;
 				}
 				else
 				{
 					HttpResponseMessage response = client.GetAsync(uri).Result;
-					responseCode = (long)response.StatusCode;
 					downloadHandler.data = response.Content.ReadAsByteArrayAsync().Result;
 					if (!response.IsSuccessStatusCode)
 					{
 						isHttpError = true;
-						error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
+						error = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
 					}
 				}
 			}

@@ -88,8 +88,12 @@ namespace UnityEngine
 			Component c = target as Component;
 			if (ReferenceEquals(go, null) && !ReferenceEquals(c, null))
 				go = c.gameObject;
-			if (!ReferenceEquals(go, null))
-				go.transform.root.gameObject.keptOnLoad = true;
+			if (ReferenceEquals(go, null))
+				return;
+			Transform root = go.transform;
+			while (!ReferenceEquals(root.parentTransform, null))
+				root = root.parentTransform;
+			root.gameObject.keptOnLoad = true;
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object
@@ -107,12 +111,6 @@ namespace UnityEngine
 				}
 			}
 			return found.ToArray();
-		}
-
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			T[] all = FindObjectsOfType<T>();
-			return all.Length > 0 ? all[0] : null;
 		}
 	}
 
@@ -215,17 +213,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public T[] GetComponents<T>()
-		{
-			List<T> list = new List<T>();
-			foreach (Component c in components)
-			{
-				if (!c.destroyed && c is T)
-					list.Add((T)(object)c);
-			}
-			return list.ToArray();
-		}
-
 		public T GetComponentInChildren<T>(bool includeInactive = false)
 		{
 			T[] all = GetComponentsInChildren<T>(includeInactive);
@@ -243,7 +230,11 @@ namespace UnityEngine
 		{
 			if (!includeInactive && !go.activeInHierarchy)
 				return;
-			list.AddRange(go.GetComponents<T>());
+			foreach (Component c in go.components)
+			{
+				if (!c.destroyed && c is T)
+					list.Add((T)(object)c);
+			}
 			foreach (Transform child in go.transform.children.ToArray())
 				Collect(child.gameObject, includeInactive, list);
 		}
@@ -291,7 +282,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
-		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return owner.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
 	}
@@ -313,8 +303,6 @@ namespace UnityEngine
 					Engine.Sync(owner, false);
 			}
 		}
-
-		public bool isActiveAndEnabled { get { return isEnabled && owner != null && owner.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -326,21 +314,10 @@ namespace UnityEngine
 			return Engine.StartCoroutine(this, routine);
 		}
 
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null)
-				routine.Stop();
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in coroutines.ToArray())
 				c.Stop();
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
 		}
 	}
 }

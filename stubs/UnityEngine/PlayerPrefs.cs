@@ -36,8 +36,6 @@ namespace UnityEngine
 				string key = Unescape(parts[1]), text = Unescape(parts[2]);
 				if (parts[0] == "i")
 					values[key] = int.Parse(text);
-				else if (parts[0] == "f")
-					values[key] = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
 				else
 					values[key] = text;
 			}
@@ -48,9 +46,8 @@ namespace UnityEngine
 			StringBuilder sb = new StringBuilder();
 			foreach (KeyValuePair<string, object> pair in Values)
 			{
-				string type = pair.Value is int ? "i" : (pair.Value is float ? "f" : "s");
-				string text = pair.Value is float ? ((float)pair.Value).ToString("R", System.Globalization.CultureInfo.InvariantCulture) : pair.Value.ToString();
-				sb.Append(type).Append('\t').Append(Escape(pair.Key)).Append('\t').Append(Escape(text)).Append('\n');
+				string type = pair.Value is int ? "i" : "s";
+				sb.Append(type).Append('\t').Append(Escape(pair.Key)).Append('\t').Append(Escape(pair.Value.ToString())).Append('\n');
 			}
 			Directory.CreateDirectory(Application.persistentDataPath);
 			File.WriteAllText(FilePath, sb.ToString());
@@ -86,13 +83,10 @@ namespace UnityEngine
 		}
 
 		public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
-		public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
 		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
 		public static void SetInt(string key, int value) { Values[key] = value; }
-		public static void SetFloat(string key, float value) { Values[key] = value; }
 		public static void SetString(string key, string value) { Values[key] = value ?? string.Empty; }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); }
 		public static void DeleteAll() { Values.Clear(); }
 
 		/// <summary>Every saved key and value as text (for a host to show what changed; not

@@ -19,17 +19,6 @@ namespace UnityEngine
 			set { SetParent(value, true); }
 		}
 
-		public Transform root
-		{
-			get
-			{
-				Transform t = this;
-				while (!ReferenceEquals(t.parentTransform, null))
-					t = t.parentTransform;
-				return t;
-			}
-		}
-
 		public int childCount { get { return children.Count; } }
 
 		public Transform GetChild(int index)
@@ -53,11 +42,6 @@ namespace UnityEngine
 		{
 			get { return localRotation.eulerAngles; }
 			set { localRotation = Quaternion.Euler(value.x, value.y, value.z); }
-		}
-
-		public void SetParent(Transform newParent)
-		{
-			SetParent(newParent, true);
 		}
 
 		public void SetParent(Transform newParent, bool worldPositionStays)
@@ -100,14 +84,6 @@ namespace UnityEngine
 			return current;
 		}
 
-		public void SetSiblingIndex(int index)
-		{
-			if (ReferenceEquals(parentTransform, null))
-				return;
-			parentTransform.children.Remove(this);
-			parentTransform.children.Insert(Mathf.Clamp(index, 0, parentTransform.children.Count), this);
-		}
-
 		internal void ReplaceWith(Transform replacement)
 		{
 			replacement.owner = owner;
@@ -128,8 +104,5 @@ namespace UnityEngine
 	public class RectTransform : Transform
 	{
 		public Vector2 offsetMin;
-		public Vector2 offsetMax;
-		public Vector2 anchoredPosition;
-		public Vector2 sizeDelta;
 	}
 }

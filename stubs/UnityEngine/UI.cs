@@ -15,8 +15,6 @@ namespace UnityEngine.Events
 		readonly List<UnityAction> listeners = new List<UnityAction>();
 
 		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-		public void RemoveAllListeners() { listeners.Clear(); }
 
 		public void Invoke()
 		{
@@ -60,7 +58,7 @@ namespace UnityEngine.UI
 
 	public struct ColorBlock
 	{
-		public Color normalColor, highlightedColor, pressedColor, disabledColor;
+		public Color normalColor, pressedColor;
 
 		public static ColorBlock defaultColorBlock
 		{
@@ -68,9 +66,7 @@ namespace UnityEngine.UI
 			{
 				ColorBlock block;
 				block.normalColor = Color.white;
-				block.highlightedColor = new Color(0.96f, 0.96f, 0.96f);
 				block.pressedColor = new Color(0.78f, 0.78f, 0.78f);
-				block.disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f);
 				return block;
 			}
 		}
@@ -107,7 +103,6 @@ namespace UnityEngine.UI
 	{
 		public RectTransform content;
 		public float verticalNormalizedPosition;
-		public float horizontalNormalizedPosition;
 	}
 
 	public class GraphicRaycaster : Behaviour
