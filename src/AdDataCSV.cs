@@ -45,7 +45,7 @@ public class AdDataCSV
 			}
 
 			AdData data = new AdData();
-			data.payerType = LevelsCSV.GetEnum(row, "payerType", BundleCosts.PayerType.All);
+			data.payerType = (BundleCosts.PayerType)LevelsCSV.GetEnum(row, "payerType", BundleCosts.PayerType.All);
 			data.firstLevel = LevelsCSV.GetInt(row, "firstLevel", 0);
 			data.dailyLimit = LevelsCSV.GetInt(row, "dailyLimit", -1);
 			data.firstCooldownTime = LevelsCSV.GetInt(row, "firstCooldownTime", 0);

@@ -61,12 +61,12 @@ public class BundleCosts
 	/// <summary>
 	/// Bundle keys in table order, which is the order deal slots are filled in.
 	/// </summary>
-	internal static List<string> tableOrder = new List<string>();
+	public static List<string> tableOrder = new List<string>();
 
 	/// <summary>
 	/// Reads the bundle table into database. Keeps the old contents if the table is missing.
 	/// </summary>
-	internal static void ReadBundleCosts()
+	public static void ReadBundleCosts()
 	{
 		List<Dictionary<string, string>> rows = LevelsCSV.ReadTable(tablePath);
 		if (rows == null)
@@ -89,7 +89,7 @@ public class BundleCosts
 
 			BundleInfo info = new BundleInfo();
 			info.dealSlot = LevelsCSV.GetString(row, "dealSlot", string.Empty);
-			info.payerType = LevelsCSV.GetEnum(row, "payerType", PayerType.All);
+			info.payerType = (PayerType)LevelsCSV.GetEnum(row, "payerType", PayerType.All);
 			info.productIDiOS = LevelsCSV.GetString(row, "productIDiOS", string.Empty);
 			info.productIDAndroid = LevelsCSV.GetString(row, "productIDAndroid", string.Empty);
 			info.uiArtBundle = LevelsCSV.GetString(row, "uiArtBundle", string.Empty);

@@ -8,9 +8,6 @@ public class CoinCostsCSV
 {
 	private const string tablePath = "Design/CoinCosts";
 
-	private static List<int> packAmounts = new List<int>();
-	private static List<int> packGemPrices = new List<int>();
-
 	public static void ReadCoinCosts()
 	{
 		List<Dictionary<string, string>> rows = LevelsCSV.ReadTable(tablePath);
@@ -20,8 +17,6 @@ public class CoinCostsCSV
 			return;
 		}
 
-		List<int> amounts = new List<int>();
-		List<int> prices = new List<int>();
 		for (int i = 0; i < rows.Count; i++)
 		{
 			int amount = LevelsCSV.GetInt(rows[i], "amount", -1);
@@ -31,15 +26,7 @@ public class CoinCostsCSV
 				Debug.LogError("[CoinCostsCSV] Row " + (i + 1) + " has no amount or no gem price");
 				continue;
 			}
-			amounts.Add(amount);
-			prices.Add(gems);
-		}
-
-		packAmounts = amounts;
-		packGemPrices = prices;
-		for (int i = 0; i < packAmounts.Count; i++)
-		{
-			Debug.Log("[CoinCostsCSV] Coin pack " + i + ": " + packAmounts[i] + " lugnuts for " + packGemPrices[i] + " gems");
+			Debug.Log("[CoinCostsCSV] Coin pack " + i + ": " + amount + " lugnuts for " + gems + " gems");
 		}
 	}
 }

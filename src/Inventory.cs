@@ -316,15 +316,6 @@ public static class Inventory
 
 	#region Fuel
 	/// <summary>
-	/// Fuel now, after refilling what the time since the last fill has earned.
-	/// </summary>
-	public static int FuelCount()
-	{
-		RefillFuel();
-		return fuel;
-	}
-
-	/// <summary>
 	/// Refills first, then spends the fuel if there is enough.
 	/// </summary>
 	public static bool SpendFuel(int amount)
@@ -350,17 +341,9 @@ public static class Inventory
 		EnsureLoaded();
 		DateTime now = DateTime.UtcNow;
 
-		if (fuel >= maxFuel || now < lastFuelFill)
+		if (fuel >= maxFuel)
 		{
-			// Full tank, or the clock was turned back: count from now
-			lastFuelFill = now;
-			WriteCounts();
-			return;
-		}
-
-		if (minutesBetweenFuelFills <= 0)
-		{
-			fuel = maxFuel;
+			// Full tank: count from now
 			lastFuelFill = now;
 			WriteCounts();
 			return;

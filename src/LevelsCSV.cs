@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Text;
 using UnityEngine;
 
 /// <summary>
@@ -61,9 +60,9 @@ public static class LevelsCSV
 			LevelInfo info = new LevelInfo();
 			info.levelIndex = GetInt(row, "levelIndex", i);
 			info.enviromentName = GetString(row, "enviromentName", string.Empty);
-			info.gameMode = GetEnum(row, "gameMode", GameMode.Race);
+			info.gameMode = (GameMode)GetEnum(row, "gameMode", GameMode.Race);
 			info.enemyCarID = GetInt(row, "enemyCarID", 0);
-			info.mileStone = GetEnum(row, "mileStone", MileStone.Default);
+			info.mileStone = (MileStone)GetEnum(row, "mileStone", MileStone.Default);
 			info.fuelCost = GetInt(row, "fuelCost", 1);
 			info.requiredStars = GetInt(row, "requiredStars", 0);
 			info.target1Star = GetInt(row, "target1Star", 0);
@@ -78,17 +77,6 @@ public static class LevelsCSV
 			info.gachaLugnuts = GetInt(row, "gachaLugnuts", 0);
 			info.gachaBlueprintOwner = GetString(row, "gachaBlueprintOwner", string.Empty);
 			newLevels.Add(info);
-		}
-
-		// Rows are stored by their level index, so the table may list them in any order
-		newLevels.Sort((a, b) => a.levelIndex.CompareTo(b.levelIndex));
-		for (int i = 0; i < newLevels.Count; i++)
-		{
-			if (newLevels[i].levelIndex != i)
-			{
-				Debug.LogError("[LevelsCSV] Level table '" + name + "' has no level " + i + " (found " + newLevels[i].levelIndex + ")");
-				break;
-			}
 		}
 
 		levels = newLevels;
@@ -206,7 +194,7 @@ public static class LevelsCSV
 	/// Loads a design text asset through the OTA loader (downloaded bundle, else Resources).
 	/// Null when it does not exist.
 	/// </summary>
-	internal static TextAsset LoadDesignText(string path)
+	public static TextAsset LoadDesignText(string path)
 	{
 		object asset;
 		if (AssetBundleLoader.Instance != null)
@@ -223,7 +211,7 @@ public static class LevelsCSV
 	/// <summary>
 	/// Loads and parses a design table. Null when the table does not exist.
 	/// </summary>
-	internal static List<Dictionary<string, string>> ReadTable(string path)
+	public static List<Dictionary<string, string>> ReadTable(string path)
 	{
 		TextAsset textAsset = LoadDesignText(path);
 		if (textAsset == null)
@@ -235,123 +223,41 @@ public static class LevelsCSV
 
 	/// <summary>
 	/// Parses CSV text with a header row into one dictionary per row, keyed by column name.
-	/// Fields may be quoted ("a, b" and "" for a quote); blank lines are skipped.
+	/// Blank lines are skipped.
 	/// </summary>
-	internal static List<Dictionary<string, string>> ParseTable(string text)
+	public static List<Dictionary<string, string>> ParseTable(string text)
 	{
 		List<Dictionary<string, string>> rows = new List<Dictionary<string, string>>();
-		if (string.IsNullOrEmpty(text))
+		string[] header = null;
+		foreach (string line in text.TrimStart('\uFEFF').Split('\n'))
 		{
-			return rows;
-		}
-
-		List<List<string>> records = SplitRecords(text.TrimStart('\uFEFF'));
-		if (records.Count == 0)
-		{
-			return rows;
-		}
-
-		List<string> header = records[0];
-		for (int h = 0; h < header.Count; h++)
-		{
-			header[h] = header[h].Trim();
-		}
-
-		for (int r = 1; r < records.Count; r++)
-		{
-			List<string> record = records[r];
-			Dictionary<string, string> row = new Dictionary<string, string>();
-			for (int c = 0; c < header.Count; c++)
+			if (line.Trim().Length == 0)
 			{
-				if (header[c].Length == 0 || row.ContainsKey(header[c]))
+				continue;
+			}
+
+			string[] cells = line.Split(',');
+			if (header == null)
+			{
+				header = cells;
+				continue;
+			}
+
+			Dictionary<string, string> row = new Dictionary<string, string>();
+			for (int c = 0; c < header.Length; c++)
+			{
+				string column = header[c].Trim();
+				if (column.Length > 0 && !row.ContainsKey(column))
 				{
-					continue;
+					row.Add(column, c < cells.Length ? cells[c].Trim() : string.Empty);
 				}
-				row.Add(header[c], c < record.Count ? record[c] : string.Empty);
 			}
 			rows.Add(row);
 		}
 		return rows;
 	}
 
-	private static List<List<string>> SplitRecords(string text)
-	{
-		List<List<string>> records = new List<List<string>>();
-		List<string> record = new List<string>();
-		StringBuilder field = new StringBuilder();
-		bool inQuotes = false;
-		bool fieldWasQuoted = false;
-
-		for (int i = 0; i < text.Length; i++)
-		{
-			char c = text[i];
-			if (inQuotes)
-			{
-				if (c == '"')
-				{
-					if (i + 1 < text.Length && text[i + 1] == '"')
-					{
-						field.Append('"');
-						i++;
-					}
-					else
-					{
-						inQuotes = false;
-					}
-				}
-				else
-				{
-					field.Append(c);
-				}
-			}
-			else if (c == '"')
-			{
-				inQuotes = true;
-				fieldWasQuoted = true;
-			}
-			else if (c == ',')
-			{
-				record.Add(fieldWasQuoted ? field.ToString() : field.ToString().Trim());
-				field.Length = 0;
-				fieldWasQuoted = false;
-			}
-			else if (c == '\r' || c == '\n')
-			{
-				if (c == '\r' && i + 1 < text.Length && text[i + 1] == '\n')
-				{
-					i++;
-				}
-				record.Add(fieldWasQuoted ? field.ToString() : field.ToString().Trim());
-				field.Length = 0;
-				fieldWasQuoted = false;
-				AddRecord(records, record);
-				record = new List<string>();
-			}
-			else
-			{
-				field.Append(c);
-			}
-		}
-
-		record.Add(fieldWasQuoted ? field.ToString() : field.ToString().Trim());
-		AddRecord(records, record);
-		return records;
-	}
-
-	private static void AddRecord(List<List<string>> records, List<string> record)
-	{
-		// A line with nothing in it is not a record
-		for (int i = 0; i < record.Count; i++)
-		{
-			if (record[i].Length > 0)
-			{
-				records.Add(record);
-				return;
-			}
-		}
-	}
-
-	internal static string GetString(Dictionary<string, string> row, string column, string defaultValue)
+	public static string GetString(Dictionary<string, string> row, string column, string defaultValue)
 	{
 		string value;
 		if (row.TryGetValue(column, out value) && !string.IsNullOrEmpty(value))
@@ -361,7 +267,7 @@ public static class LevelsCSV
 		return defaultValue;
 	}
 
-	internal static int GetInt(Dictionary<string, string> row, string column, int defaultValue)
+	public static int GetInt(Dictionary<string, string> row, string column, int defaultValue)
 	{
 		string value;
 		if (!row.TryGetValue(column, out value) || string.IsNullOrEmpty(value))
@@ -378,27 +284,34 @@ public static class LevelsCSV
 		return defaultValue;
 	}
 
-	internal static T GetEnum<T>(Dictionary<string, string> row, string column, T defaultValue) where T : struct
+	/// <summary>
+	/// The enum value named in the column (in any case), of the default value's type; the default
+	/// when the cell is empty or names no value.
+	/// </summary>
+	public static object GetEnum(Dictionary<string, string> row, string column, object defaultValue)
 	{
-		string value;
-		if (!row.TryGetValue(column, out value) || string.IsNullOrEmpty(value))
+		string value = GetString(row, column, string.Empty);
+		if (value.Length == 0)
 		{
 			return defaultValue;
 		}
 
-		T result;
-		if (Enum.TryParse(value, true, out result) && Enum.IsDefined(typeof(T), result))
+		Type type = defaultValue.GetType();
+		foreach (string name in Enum.GetNames(type))
 		{
-			return result;
+			if (string.Equals(name, value, StringComparison.OrdinalIgnoreCase))
+			{
+				return Enum.Parse(type, name);
+			}
 		}
-		Debug.LogError("[LevelsCSV] '" + value + "' in column " + column + " is not a " + typeof(T).Name);
+		Debug.LogError("[LevelsCSV] '" + value + "' in column " + column + " is not a " + type.Name);
 		return defaultValue;
 	}
 
 	/// <summary>
 	/// Splits a ';'-separated list cell into its trimmed, non-empty parts.
 	/// </summary>
-	internal static string[] GetList(Dictionary<string, string> row, string column)
+	public static string[] GetList(Dictionary<string, string> row, string column)
 	{
 		string value = GetString(row, column, string.Empty);
 		List<string> parts = new List<string>();

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// </summary>
 public class OTAPopup : MonoBehaviour
 {
-	// One pref per message shown, keyed by a hash of its text.
+	// One pref per message shown, keyed by its text.
 	private const string shownMessagePrefsPrefix = "OTAMessageShown_";
 
 	public static OTAPopup instance = null;
@@ -109,13 +109,6 @@ public class OTAPopup : MonoBehaviour
 
 	static string PrefsKey(string message)
 	{
-		// FNV-1a, so the key stays the same from one run to the next (string.GetHashCode does not).
-		uint hash = 2166136261;
-		for (int i = 0; i < message.Length; i++)
-		{
-			hash ^= message[i];
-			hash *= 16777619;
-		}
-		return shownMessagePrefsPrefix + hash.ToString("x8");
+		return shownMessagePrefsPrefix + message;
 	}
 }

@@ -10,9 +10,7 @@ public class Panel : MonoBehaviour
 	public enum TransitionType
 	{
 		FadeIn,
-		FadeOut,
-		SlideIn,
-		SlideOut
+		FadeOut
 	}
 
 	public TransitionType defaultOnTransition = TransitionType.FadeIn;
@@ -45,13 +43,6 @@ public class Panel : MonoBehaviour
 
 	static bool IsInTransition(TransitionType transition)
 	{
-		switch (transition)
-		{
-		case TransitionType.FadeIn:
-		case TransitionType.SlideIn:
-			return true;
-		default:
-			return false;
-		}
+		return transition == TransitionType.FadeIn;
 	}
 }

@@ -68,61 +68,20 @@ public class RewardsManager : MonoBehaviour
 
 	private void ReadRewards()
 	{
-		TextAsset table = null;
-		if(AssetBundleLoader.Instance != null)
-		{
-			table = AssetBundleLoader.Instance.LoadTutorialAsset("design", REWARDS_TABLE) as TextAsset;
-		}
-		else
-		{
-			table = Resources.Load<TextAsset>(REWARDS_TABLE);
-		}
-
-		if(table == null)
+		List<Dictionary<string, string>> rows = LevelsCSV.ReadTable(REWARDS_TABLE);
+		if(rows == null)
 		{
 			Debug.LogError("[DAILY REWARDS] Table " + REWARDS_TABLE + " not found.");
 			return;
 		}
 
-		// Header: day,type,amount. Days count from 1; rows are put in day order.
-		List<KeyValuePair<int, DailyReward>> rows = new List<KeyValuePair<int, DailyReward>>();
-		string[] lines = table.text.Split('\n');
-		for(int i = 1; i < lines.Length; i++)
-		{
-			string line = lines[i].Trim();
-			if(line.Length == 0)
-			{
-				continue;
-			}
-
-			string[] cells = line.Split(',');
-			int day;
-			int amount;
-			if(cells.Length < 3 || !int.TryParse(cells[0].Trim(), out day) || !int.TryParse(cells[2].Trim(), out amount))
-			{
-				Debug.LogError("[DAILY REWARDS] Bad row: " + line);
-				continue;
-			}
-
-			DailyReward reward = new DailyReward();
-			try
-			{
-				reward.type = (RewardType)Enum.Parse(typeof(RewardType), cells[1].Trim(), true);
-			}
-			catch(ArgumentException)
-			{
-				Debug.LogError("[DAILY REWARDS] Unknown reward type: " + cells[1]);
-				continue;
-			}
-			reward.amount = amount;
-			rows.Add(new KeyValuePair<int, DailyReward>(day, reward));
-		}
-
-		rows.Sort((a, b) => a.Key.CompareTo(b.Key));
+		// Header: day,type,amount, one row a day in day order.
 		rewards = new DailyReward[rows.Count];
 		for(int i = 0; i < rows.Count; i++)
 		{
-			rewards[i] = rows[i].Value;
+			rewards[i] = new DailyReward();
+			rewards[i].type = (RewardType)LevelsCSV.GetEnum(rows[i], "type", RewardType.Lugnuts);
+			rewards[i].amount = LevelsCSV.GetInt(rows[i], "amount", 0);
 		}
 	}
 

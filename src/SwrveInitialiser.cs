@@ -1,17 +1,15 @@
 using UnityEngine;
 
 /// <summary>
-/// Kept for the whole run (one copy across scenes). Counts the time played across sessions for the
-/// analytics timing events: finished stretches are banked in PlayerPrefs on pause and quit.
+/// Kept for the whole run (one copy across scenes). Counts the time played this session for the
+/// analytics timing events.
 /// </summary>
 public class SwrveInitialiser : MonoBehaviour
 {
-	private const string playerPrefsKeyTimePlayed = "timePlayedSeconds";
-
 	public static SwrveInitialiser instance;
 
-	// Real time at which the stretch not yet banked began.
-	private float stretchStart;
+	// Real time at which the session began.
+	private float sessionStart;
 
 	void Awake()
 	{
@@ -22,41 +20,14 @@ public class SwrveInitialiser : MonoBehaviour
 		}
 		instance = this;
 		DontDestroyOnLoad(gameObject);
-		stretchStart = Time.realtimeSinceStartup;
+		sessionStart = Time.realtimeSinceStartup;
 	}
 
 	/// <summary>
-	/// Whole seconds played, this session included.
+	/// Whole seconds played this session.
 	/// </summary>
 	public int GetTimePlayed()
 	{
-		return PlayerPrefs.GetInt(playerPrefsKeyTimePlayed, 0) + (int)(Time.realtimeSinceStartup - stretchStart);
-	}
-
-	void OnApplicationPause(bool paused)
-	{
-		if (paused)
-		{
-			BankTimePlayed();
-		}
-		else
-		{
-			// Time spent paused is not play time.
-			stretchStart = Time.realtimeSinceStartup;
-		}
-	}
-
-	void OnApplicationQuit()
-	{
-		BankTimePlayed();
-	}
-
-	void BankTimePlayed()
-	{
-		int seconds = (int)(Time.realtimeSinceStartup - stretchStart);
-		PlayerPrefs.SetInt(playerPrefsKeyTimePlayed, PlayerPrefs.GetInt(playerPrefsKeyTimePlayed, 0) + seconds);
-		PlayerPrefs.Save();
-		// The part-second left over stays in the running stretch.
-		stretchStart += seconds;
+		return (int)(Time.realtimeSinceStartup - sessionStart);
 	}
 }

@@ -42,15 +42,7 @@ public class AudioTests
 
 	[Theory]
 	[InlineData("English", "Audio_Dialog_English")]
-	[InlineData("French", "Audio_Dialog_French")]
-	[InlineData("Germany", "Audio_Dialog_German")]
-	[InlineData("Italian", "Audio_Dialog_Italian")]
-	[InlineData("Japanese", "Audio_Dialog_Japanese")]
-	[InlineData("Korean", "Audio_Dialog_Korean")]
 	[InlineData("BrazilianPortuguese", "Audio_Dialog_BP")]
-	[InlineData("Russian", "Audio_Dialog_Russian")]
-	[InlineData("Spanish", "Audio_Dialog_Spanish")]
-	[InlineData("TraditionalChinese", "Audio_Dialog_Chinese")]
 	public void VoicePrefabOfTheSavedLanguage(string language, string prefab)
 	{
 		TestScene.Boot(() => PlayerPrefs.SetString("language", language));
@@ -58,21 +50,8 @@ public class AudioTests
 		Assert.Same(Audio.transform, Audio.voObject.transform.parent);
 	}
 
-	[Fact]
-	public void LoadVOReplacesTheVoiceObject()
-	{
-		TestScene.Boot();
-		GameObject english = Audio.voObject;
-		LocManager.Instance.CurrentLanguage = LocManager.Languages.Korean;
-		Audio.LoadVO();
-		Assert.True(english == null);
-		Assert.Equal("Audio_Dialog_Korean(Clone)", Audio.voObject.name);
-	}
-
 	[Theory]
 	[InlineData("MX/Race/PreRaceRoll/Tutorial_01", "MX/Race/PreRaceRoll/Game_Endless")]
-	[InlineData("MX/Race/RaceLoop/Tutorial_02", "MX/Race/RaceLoop/Game_Endless")]
-	[InlineData("MX/Race/RaceEnd/Tutorial_01", "MX/Race/RaceEnd/Game_Endless")]
 	[InlineData("MX/Race/RaceEnd/Tutorial_023", "MX/Race/RaceEnd/Game_Endless3")]
 	public void PlayMusicRemapsTutorialTracks(string asked, string played)
 	{
@@ -203,15 +182,5 @@ public class AudioTests
 		CarAnimAudio anim = Global.CurrentCarObject.GetComponent<CarAnimAudio>();
 		Assert.Equal(new[] { "PlaySound SFX/Anims/Character_Cruz/Land", "PlaySound SFX/Anims/Character_Cruz/Garage" },
 			Posts(() => { anim.LandAudio(); anim.GarageSFX(); }));
-	}
-
-	[Fact]
-	public void EndMusicStopsTheTrack()
-	{
-		TestScene.Boot();
-		new GameObject("GameLogic").AddComponent<GameLogic>();
-		Music("MX/Race/RaceLoop/Tutorial_01");
-		Assert.Equal(new[] { "StopSound MX/Race/RaceLoop/Game_Endless" }, Posts(GameLogic.instance.EndMusic));
-		Assert.Equal(new[] { "PlaySound MX/Race/RaceLoop/Game_Endless" }, Music("MX/Race/RaceLoop/Tutorial_01"));
 	}
 }

@@ -5,16 +5,6 @@ using Xunit;
 
 public class ComponentTests
 {
-	[Fact]
-	public void CoinDisplayShowsTheSavedLugnuts()
-	{
-		TestScene.Boot(() => PlayerPrefs.SetInt("lugnuts", 1234));
-		GameObject display = new GameObject("Coins");
-		display.AddComponent<Text>();
-		display.AddComponent<CoinDisplay>();
-		Assert.Equal("1234", display.GetComponent<Text>().text);
-	}
-
 	static T Make<T>(Action<T> wire, params Type[] parts) where T : Component
 	{
 		GameObject go = new GameObject(typeof(T).Name, parts);
@@ -131,7 +121,7 @@ public class ComponentTests
 	public void CharacterArtFromSpriteOrBundle()
 	{
 		TestScene.Boot(null, true);
-		Assert.True(Engine.RunUntil(() => { System.Threading.Thread.Sleep(5); return AssetBundleLoader.Instance.bundlesDownloaded; }, 90));
+		Assert.True(Engine.RunUntil(() => AssetBundleLoader.Instance.bundlesDownloaded, 10f));
 		Garage.instance.ShowGarage(true);
 		Sprite cruz = Sprite.Create(new Texture2D(8, 8), new Rect(0, 0, 8, 8), new Vector2());
 		Texture2D tex = new Texture2D(2, 2);

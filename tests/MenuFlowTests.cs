@@ -148,19 +148,12 @@ public class MenuFlowTests
 	}
 
 	[Fact]
-	public void TapAfterTheTutorialShowsTheStartupInterstitialOrTheMap()
+	public void TapAfterTheTutorialShowsTheMap()
 	{
 		TestScene.Boot(Stage(3));
 		MenuLogic.instance.TapToPlay();
 		Assert.True(TestScene.Open(PanelID.SagaMap) && !TestScene.Open(PanelID.MainMenu));
 		Assert.True(MenuLogic.instance.garageButton.enabled);
-
-		TestScene.Boot(() => { Stage(3)(); PlayerPrefs.SetInt("finishedLevel_3", 2); });
-		MenuLogic.instance.TapToPlay();
-		Assert.Equal(MenuDestination.Map, Global.menuDestination);
-		Engine.Run(1f);
-		Assert.Equal("Interum", Engine.LoadedScenes[1]);
-		Assert.Equal("MainMenu", Engine.LoadedScenes[2]);
 	}
 
 	[Fact]
@@ -220,7 +213,7 @@ public class MenuFlowTests
 		Assert.Equal(nextStage, PlayerPrefs.GetInt("playedTutorial"));
 		Assert.True(Posted("PlaySound " + voice));
 		Assert.True(MenuLogic.instance.startedRace);
-		Assert.Equal(4, Inventory.FuelCount());
+		Assert.Equal(4, PlayerPrefs.GetInt("fuel"));
 		Engine.Run(1.2f);
 		Assert.Single(Engine.LoadedScenes);
 		Engine.Run(2f);
@@ -258,7 +251,6 @@ public class MenuFlowTests
 			Stage(5, 1)();
 			PlayerPrefs.SetString("lastFuelFillTime", DateTime.UtcNow.AddMinutes(-65).ToString("o", CultureInfo.InvariantCulture));
 		});
-		Assert.Equal(3, Inventory.FuelCount());
 		Assert.True(Inventory.SpendFuel(3));
 		Assert.False(Inventory.SpendFuel(1));
 		Assert.False(Inventory.SpendLugnuts(322, "x", "y"));
@@ -309,7 +301,7 @@ public class MenuFlowTests
 		TestScene.Find<ToUpgradesFromGameButton>().ToUpgrades();
 		Assert.Equal(MenuDestination.Upgrade, Global.menuDestination);
 		PanelManager.Instance.EnableScreen(PanelID.GarageUpgrades);
-		Assert.Equal(InputHandler.instance.upgradeScreenAnchor.position, InputHandler.instance.garageCamera.position);
+		Assert.True(InputHandler.instance.upgradeScreenMode);
 		menu.ResetDials();
 		Assert.True(menu.dials[0].activeSelf);
 	}

@@ -27,7 +27,7 @@ public class OtaTests
 			PlayerPrefs.SetInt("playedTutorial", playedTutorial);
 			PlayerPrefs.Save();
 		}
-		MainMenuScene.Boot(path, false, url ?? MainMenuScene.LocalOtaURL);
+		TestScene.Start(path, false, url ?? MainMenuScene.LocalOtaURL);
 		return path;
 	}
 

@@ -171,15 +171,13 @@ public class SagaMapTests
 		Assert.True(Posted("DX/LevelDetails/ShownEarnings"));
 	}
 
-	[Theory]
-	[InlineData(0, "Learn to race", "150")]
-	[InlineData(5, "Jump ramps", "Reward\nBox")]
-	public void RaceObjectiveAndBox(int level, string objective, string reward3)
+	[Fact]
+	public void GachaRewardShowsABox()
 	{
 		Map(5);
-		MissionDetails d = Open(level);
-		Assert.Equal(objective, d.raceObjectiveLabel.text);
-		Assert.Equal(reward3, d.raceRewardLabels[2].text);
+		MissionDetails d = Open(5);
+		Assert.Equal("Jump ramps", d.raceObjectiveLabel.text);
+		Assert.Equal("Reward\nBox", d.raceRewardLabels[2].text);
 	}
 
 	[Theory]

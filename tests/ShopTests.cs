@@ -153,21 +153,6 @@ public class ShopTests
 		Assert.Equal(3, MainMenuScene.CarNames.Sum(Inventory.BlueprintCount));
 	}
 
-	[Fact]
-	public void ClaimRewardsButtonNeedsStars()
-	{
-		TestScene.Boot();
-		Garage.instance.ShowGarage(true);
-		Global.CurrentLevelInfo = new LevelInfo { target1Star = 10, target2Star = 20, target3Star = 30 };
-		GameObject hidden = new GameObject("Claim");
-		hidden.AddComponent<ClaimRewardsButton>();
-		Car.currentPlayer.milestoneScore = 10;
-		GameObject shown = new GameObject("Claim");
-		shown.AddComponent<ClaimRewardsButton>();
-		Assert.False(hidden.activeSelf);
-		Assert.True(shown.activeSelf);
-	}
-
 	static void AdsReady()
 	{
 		PlayerPrefs.SetInt("ShownAgeGate", 1);

@@ -22,14 +22,10 @@ public static class MainMenuScene
 	/// <summary>The content server's address: the copy of stubs/ota beside the build.</summary>
 	public static string LocalOtaURL { get { return new Uri(Path.Combine(AppContext.BaseDirectory, "ota") + "/").AbsoluteUri; } }
 
-	/// <summary>Starts the app as a new process would: fresh statics, the given save folder,
-	/// the splash scene, then frames until the main menu has started.</summary>
+	/// <summary>Starts the app: the given save folder, the splash scene, then frames until the
+	/// main menu has started.</summary>
 	public static void Boot(string dataPath, bool forceNoOTA, string otaURL)
 	{
-		ResetStatics(typeof(MenuLogic).Assembly);
-		Fabric.EventManager.Reset();
-		Cytera.MobileConnector.Ads.MCAdsBinding.Reset();
-		IAPManager.onProductListObtained.Clear();
 		Engine.Reset(dataPath);
 		UnityEngine.Random.InitState(1);
 		Engine.RegisterScene("MainMenu", BuildMenu);
@@ -38,30 +34,6 @@ public static class MainMenuScene
 		Engine.Load(() => BuildSplash(forceNoOTA, otaURL ?? LocalOtaURL));
 		Engine.Frame();
 		Engine.Frame();
-	}
-
-	/// <summary>Static fields start from their initial values, as in a new process.</summary>
-	static void ResetStatics(Assembly assembly)
-	{
-		foreach (Type type in assembly.GetTypes())
-		{
-			if (type.IsGenericTypeDefinition)
-				continue;
-			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-			{
-				if (!f.IsLiteral && !f.IsInitOnly)
-					f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-			}
-			if (type.TypeInitializer != null)
-			{
-				// Runs the static initialisers again (reflection would not run them twice).
-				System.Reflection.Emit.DynamicMethod rerun = new System.Reflection.Emit.DynamicMethod("cctor", null, Type.EmptyTypes, type.Module, true);
-				System.Reflection.Emit.ILGenerator il = rerun.GetILGenerator();
-				il.Emit(System.Reflection.Emit.OpCodes.Call, type.TypeInitializer);
-				il.Emit(System.Reflection.Emit.OpCodes.Ret);
-				((Action)rerun.CreateDelegate(typeof(Action)))();
-			}
-		}
 	}
 
 	static void BuildSplash(bool forceNoOTA, string otaURL)
@@ -324,13 +296,7 @@ public static class MainMenuScene
 		doober.doober = Child("Doober", doober.gameObject, false);
 		doober.doober.AddComponent<Animator>();
 		doober.fuelCostText = Label("Txt_FuelCost", doober.doober);
-		InputHandler input = new GameObject("InputHandler").AddComponent<InputHandler>();
-		input.garageCamera = Child("GarageCamera", input.gameObject).transform;
-		input.garageAnchor = Child("GarageAnchor", input.gameObject).transform;
-		input.preraceAnchor = Child("PreraceAnchor", input.gameObject).transform;
-		input.preraceAnchor.localPosition = new Vector3(2, 0, -3);
-		input.upgradeScreenAnchor = Child("UpgradeAnchor", input.gameObject).transform;
-		input.upgradeScreenAnchor.localPosition = new Vector3(-2, 1, -4);
+		new GameObject("InputHandler").AddComponent<InputHandler>();
 	}
 
 	static void BuildMissionDetails(MissionDetails details, GameObject mapPanel, GameObject dailyRewardButton)
