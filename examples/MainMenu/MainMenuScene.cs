@@ -118,7 +118,6 @@ public static class MainMenuScene
 		menu.buyCoinsButton = MakeButton("Btn_BuyCoins", nav);
 		menu.optionsButton = MakeButton("Btn_Options", nav);
 		menu.shopButton = MakeButton("Btn_Shop", nav);
-		menu.shopButton.gameObject.AddComponent<ShopPanelNotifier>();
 		menu.garageButton = MakeButton("Btn_Garage", nav);
 		menu.garageButtonImage = menu.garageButton.GetComponent<Image>();
 		Label("Txt_CoinDisplay", nav).gameObject.AddComponent<CoinDisplay>();
@@ -130,6 +129,7 @@ public static class MainMenuScene
 		GameObject currencyBar = Child("CurrencyBar", canvas);
 		currencyBar.AddComponent<Animator>();
 		currencyBar.AddComponent<CurrencyBar>();
+		MakeButton("Btn_BuyGems", currencyBar).gameObject.AddComponent<ShopPanelNotifier>();
 
 		// Garage screen: arrows, play, bottom row, dials
 		GameObject garagePanel = panel[(int)PanelID.Garage];

@@ -94,7 +94,7 @@ public static class Program
 		if (press.StartsWith("Open:") || press.StartsWith("Close:") || press.StartsWith("Show:"))
 		{
 			// An object by path, under the Canvas or from a scene root: opened or closed as a
-			// wired button would, or shown as the texts of its active parts.
+			// wired button would, or shown as the texts, pictures and clips of its active parts.
 			string path = press.Substring(press.IndexOf(':') + 1);
 			Transform t = Locate(path);
 			if (t == null)
