@@ -297,12 +297,10 @@ public static class LevelsCSV
 		}
 
 		Type type = defaultValue.GetType();
-		foreach (string name in Enum.GetNames(type))
+		object result;
+		if (Enum.TryParse(type, value, true, out result) && Enum.IsDefined(type, result))
 		{
-			if (string.Equals(name, value, StringComparison.OrdinalIgnoreCase))
-			{
-				return Enum.Parse(type, name);
-			}
+			return result;
 		}
 		Debug.LogError("[LevelsCSV] '" + value + "' in column " + column + " is not a " + type.Name);
 		return defaultValue;

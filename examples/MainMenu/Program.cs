@@ -215,7 +215,9 @@ public static class Program
 			return found;
 		string[] parts = path.Split(new[] { '/' }, 2);
 		GameObject root = Engine.SceneRoots.FirstOrDefault(r => r.name == parts[0]);
-		return root == null || parts.Length == 1 ? (root == null ? null : root.transform) : root.transform.Find(parts[1]);
+		if (root == null)
+			return null;
+		return parts.Length == 1 ? root.transform : root.transform.Find(parts[1]);
 	}
 
 	static Component Find(Type type, int index)

@@ -136,7 +136,7 @@ namespace Cytera.MobileConnector.Ads
 	public class MCAdsCallbacks : MonoBehaviour
 	{
 		static MCAdsCallbacks instance;
-		static readonly List<KeyValuePair<Action<string>, string>> queued = new List<KeyValuePair<Action<string>, string>>();
+		static readonly List<Action> queued = new List<Action>();
 
 		internal static void Later(Action<string> raise, string adUnit)
 		{
@@ -146,7 +146,7 @@ namespace Cytera.MobileConnector.Ads
 				DontDestroyOnLoad(go);
 				instance = go.AddComponent<MCAdsCallbacks>();
 			}
-			queued.Add(new KeyValuePair<Action<string>, string>(raise, adUnit));
+			queued.Add(() => raise(adUnit));
 		}
 
 		internal static void Clear()
@@ -156,10 +156,10 @@ namespace Cytera.MobileConnector.Ads
 
 		void Update()
 		{
-			KeyValuePair<Action<string>, string>[] due = queued.ToArray();
+			Action[] due = queued.ToArray();
 			queued.Clear();
-			foreach (KeyValuePair<Action<string>, string> message in due)
-				message.Key(message.Value);
+			foreach (Action message in due)
+				message();
 		}
 	}
 }

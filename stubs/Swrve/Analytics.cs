@@ -2,70 +2,50 @@
 // keeps only its values as the text that SwrveManager logs.
 namespace ALVOVIA.Platforms.SwrveManager.Analytics
 {
-	public class ActionAnalytics
+	public abstract class AnalyticsRecord
 	{
-		readonly string text;
+		protected string text;
 
+		public override string ToString()
+		{
+			return text;
+		}
+	}
+
+	public class ActionAnalytics : AnalyticsRecord
+	{
 		public ActionAnalytics(string name, string category, int value, string detail1, string detail2, string detail3, string location)
 		{
 			text = string.Join(", ", name, category, value, detail1, detail2, detail3, location);
 		}
-
-		public override string ToString()
-		{
-			return text;
-		}
 	}
 
-	public class NavigationActionAnalytics
+	public class NavigationActionAnalytics : AnalyticsRecord
 	{
-		readonly string text;
-
 		public NavigationActionAnalytics(string action, string location)
 		{
 			text = action + ", " + location;
 		}
-
-		public override string ToString()
-		{
-			return text;
-		}
 	}
 
-	public class FunnelStepsAnalytics
+	public class FunnelStepsAnalytics : AnalyticsRecord
 	{
-		readonly string text;
-
 		public FunnelStepsAnalytics(string funnel, int step, string stepName)
 		{
 			text = funnel + ", " + step + ", " + stepName;
 		}
-
-		public override string ToString()
-		{
-			return text;
-		}
 	}
 
-	public class TimingAnalytics
+	public class TimingAnalytics : AnalyticsRecord
 	{
-		readonly string text;
-
 		public TimingAnalytics(int timePlayed, string funnel, int step, string stepName)
 		{
 			text = timePlayed + ", " + funnel + ", " + step + ", " + stepName;
 		}
-
-		public override string ToString()
-		{
-			return text;
-		}
 	}
 
-	public class PurchaseAnalytics
+	public class PurchaseAnalytics : AnalyticsRecord
 	{
-		readonly string text;
-
 		public PurchaseAnalytics(string item, float cost, int quantity, string currency, string type, int levelIndex, string car, string starLevel)
 		{
 			text = string.Join(", ", item, cost, quantity, currency, type, levelIndex, car, starLevel);
@@ -76,25 +56,13 @@ namespace ALVOVIA.Platforms.SwrveManager.Analytics
 		{
 			text += ", " + level;
 		}
-
-		public override string ToString()
-		{
-			return text;
-		}
 	}
 
-	public class AdActionAnalytics
+	public class AdActionAnalytics : AnalyticsRecord
 	{
-		readonly string text;
-
 		public AdActionAnalytics(string adType, string placement, string action)
 		{
 			text = adType + ", " + placement + ", " + action;
-		}
-
-		public override string ToString()
-		{
-			return text;
 		}
 	}
 }
