@@ -126,6 +126,9 @@ public static class MainMenuScene
 		topBarObject.AddComponent<RectTransform>();
 		iPhoneXCompliance topBar = topBarObject.AddComponent<iPhoneXCompliance>();
 		topBar.isMaster = true;
+		iPhoneXVignette vignette = Child("iPhoneXVignette", canvas).AddComponent<iPhoneXVignette>();
+		vignette.landscapeVig = Child("LandscapeVig", vignette.gameObject);
+		vignette.portraitVig = Child("PortraitVig", vignette.gameObject);
 		GameObject currencyBar = Child("CurrencyBar", canvas);
 		currencyBar.AddComponent<Animator>();
 		currencyBar.AddComponent<CurrencyBar>();

@@ -94,7 +94,7 @@ public static class Program
 		if (press.StartsWith("Open:") || press.StartsWith("Close:") || press.StartsWith("Show:"))
 		{
 			// An object by path, under the Canvas or from a scene root: opened or closed as a
-			// wired button would, or shown as the texts, pictures and clips of its active parts.
+			// wired button would, or shown as its turn and the texts, pictures, clips and cameras of its active parts.
 			string path = press.Substring(press.IndexOf(':') + 1);
 			Transform t = Locate(path);
 			if (t == null)
@@ -104,14 +104,15 @@ public static class Program
 				t.gameObject.SetActive(press[0] == 'O');
 				return;
 			}
-			Debug.Log(t.name + " at " + t.localPosition + " shows " + string.Join(", ", Enumerable.Range(0, t.childCount).Select(i => t.GetChild(i).gameObject).Where(g => g.activeSelf).Select(g => g.name)));
+			Debug.Log(t.name + " at " + t.localPosition + (t.eulerAngles == Vector3.zero ? "" : " turned " + t.eulerAngles) + " shows " + string.Join(", ", Enumerable.Range(0, t.childCount).Select(i => t.GetChild(i).gameObject).Where(g => g.activeSelf).Select(g => g.name)));
 			foreach (Component part in t.GetComponentsInChildren<Component>())
 			{
-				// The texts, the pictures set and the clips of its active parts.
+				// The texts, the pictures set, the clips and the cameras of its active parts.
 				string shown = part is Text ? ((Text)part).text
 					: part is Image && ((Image)part).sprite != null ? "sprite " + ((Image)part).sprite.name
 					: part is RawImage && ((RawImage)part).texture != null ? "texture " + ((RawImage)part).texture.name
-					: part is AudioSource ? "clip " + (((AudioSource)part).clip == null ? "(none)" : ((AudioSource)part).clip.name) : null;
+					: part is AudioSource ? "clip " + (((AudioSource)part).clip == null ? "(none)" : ((AudioSource)part).clip.name)
+					: part is Camera ? (((Camera)part).orthographic ? "orthographic" : "perspective") + " camera, field of view " + ((Camera)part).fieldOfView : null;
 				if (shown != null)
 					Debug.Log((part.transform.parent == null ? "" : part.transform.parent.name + "/") + part.name + ": " + shown);
 			}
