@@ -205,6 +205,10 @@ public class AudioManager : MonoBehaviour
 		{
 			JacksonComponent.Stop();
 		}
+		if(CruzComponent != null)
+		{
+			CruzComponent.Stop();
+		}
 	}
 	
 	#endregion

@@ -258,6 +258,7 @@ public class CarUpgrades : MonoBehaviour
         {
             buttonUpgradeBoost.interactable = false;
             textUpgradeBoostCost.text = LocManager.Instance.Get(LocManager.Categories.Menu, 23);
+            buttonUpgradeBoost.GetComponent<Animator>().SetTrigger("IsMaxed");
         }
         else
         {

@@ -30,7 +30,7 @@ public class SagaArt : MonoBehaviour
 
     void OnDisable()
     {
-        MenuLogic.instance.uiCam.orthographic = false;
+        MenuLogic.instance.uiCam.orthographic = true;
     }
 
     void Update ()

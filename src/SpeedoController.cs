@@ -56,7 +56,7 @@ public class SpeedoController : MonoBehaviour {
 			refreshTimer = 0;
 		}
 		else {
-			refreshTimer += Time.fixedDeltaTime;
+			refreshTimer += Time.deltaTime;
 		}
 	}
 

@@ -58,5 +58,6 @@ public class UIToggleManager : MonoBehaviour {
 		for (int i = 0; i < toggleButtons.Length; i++) {
 			toggleButtons[i].DeregisterButton();
 		}
+		activeButton = null;
 	}
 }

@@ -110,7 +110,7 @@ public class AudioTests
 		Audio.Pause(false);
 		Assert.False(Fabric.FabricManager.Instance.IsPaused);
 		Audio.StopEngine();
-		Assert.True(Audio.McQueenComponent.IsStopped && Audio.JacksonComponent.IsStopped);
+		Assert.True(Audio.McQueenComponent.IsStopped && Audio.JacksonComponent.IsStopped && Audio.CruzComponent.IsStopped);
 	}
 
 	static string Clip(string audioObject)

@@ -156,6 +156,8 @@ public class ComponentTests
 			Assert.Equal(1110f, art.transform.localPosition.z, 2);
 			Assert.Equal(15f, MenuLogic.instance.uiCam.fieldOfView);
 			Assert.False(MenuLogic.instance.uiCam.orthographic);
+			TestScene.Find<MissionDetails>().OnSwitchToPreRace();
+			Assert.True(MenuLogic.instance.uiCam.orthographic);
 
 			iPhoneXCompliance master = null, follower = null;
 			Engine.Load(() =>
@@ -227,6 +229,9 @@ public class ComponentTests
 		Assert.Equal("Disable", tabs[0].anim.triggers[tabs[0].anim.triggers.Count - 1]);
 		tabs[1].Toggle();
 		TestScene.Find<UIToggleManager>().RegisterActiveButton(2);
+		Assert.True(credits.activeSelf);
+		TestScene.Find<UIToggleManager>().DeregisterAllButtons(false);
+		tabs[1].Toggle();
 		Assert.True(credits.activeSelf);
 	}
 
