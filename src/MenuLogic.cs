@@ -386,8 +386,7 @@ public class MenuLogic : MonoBehaviour
         {
             // The fallback file is read from the tutorial bundle, which is why Start only calls
             // this method once tutorial bundles are downloaded.
-            object fuelMaxTextFile = AssetBundleLoader.Instance.LoadTutorialAsset("design", "OtherDesignOTA/FuelMax");
-            TextAsset fuelMaxTextAsset = fuelMaxTextFile as TextAsset;
+            TextAsset fuelMaxTextAsset = AssetBundleLoader.Instance.LoadTutorialAsset("design", "OtherDesignOTA/FuelMax") as TextAsset;
             // int.Parse throws if the text is not a plain integer.
             Inventory.maxFuel = int.Parse(fuelMaxTextAsset.text);
         }
@@ -416,8 +415,7 @@ public class MenuLogic : MonoBehaviour
         }
         else
         {
-            object fuelRegenText = AssetBundleLoader.Instance.LoadTutorialAsset("design", "OtherDesignOTA/FuelRefillTime");
-            TextAsset fuelRegenTextAsset = fuelRegenText as TextAsset;
+            TextAsset fuelRegenTextAsset = AssetBundleLoader.Instance.LoadTutorialAsset("design", "OtherDesignOTA/FuelRefillTime") as TextAsset;
             // The refill interval is in minutes; a file containing "30" means one fuel every 30
             // minutes.
             Inventory.minutesBetweenFuelFills = int.Parse(fuelRegenTextAsset.text);

@@ -6,7 +6,7 @@ public class ReloadRandomAudioFromAssetBundle : MonoBehaviour {
 	public string[] audioPaths;
 	public string[] audioBundles;
 	void Start () {
-		Fabric.AudioComponent audio = ((Fabric.AudioComponent)GetComponent<Fabric.RandomAudioClipComponent>());
+		Fabric.AudioComponent audio = GetComponent<Fabric.RandomAudioClipComponent>();
 		if(audio.AudioSource.clip == null)
 		{
 			// The int overload of Range excludes the upper bound, so idx is a valid index into

@@ -190,7 +190,7 @@ public class SagaNodesManager : MonoBehaviour
 		//Spawn the objects anew
 		for(int i = 0; i < LevelsCSV.numberOfLevels; i++)
 		{
-			GameObject btn = (Instantiate(missionPlaceholderButton) as GameObject);
+			GameObject btn = Instantiate(missionPlaceholderButton);
 			missionButtons.Add(btn.GetComponent<LevelButton>());
 		}
 	}
@@ -262,8 +262,7 @@ public class SagaNodesManager : MonoBehaviour
 				continue;
 			}
 
-			LevelButton btn = missionButtons[i];
-			btn.DarkenForFTUE(colourReduction);
+			missionButtons[i].DarkenForFTUE(colourReduction);
 		}
 	}
 
@@ -274,8 +273,7 @@ public class SagaNodesManager : MonoBehaviour
 	{
 		for(int i = 0; i < missionButtons.Count; i++)
 		{
-			LevelButton btn = missionButtons[i];
-			btn.DarkenForFTUE(colourReduction);
+			missionButtons[i].DarkenForFTUE(colourReduction);
 		}
 	}
 	#endregion

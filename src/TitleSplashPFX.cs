@@ -15,7 +15,7 @@ public class TitleSplashPFX : MonoBehaviour
 		if (visible != prevVisible)
 		{
 			prevVisible = visible;
-			pfx.gameObject.SetActive(prevVisible);
+			pfx.SetActive(prevVisible);
 		}
 	}
 }

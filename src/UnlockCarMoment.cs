@@ -108,7 +108,7 @@ public class UnlockCarMoment : MonoBehaviour {
 		// Unity stops the coroutine and the car stays locked.
 		yield return new WaitForSeconds (2.5f);
 
-		container.gameObject.SetActive(true);
+		container.SetActive(true);
 
 		GarageScreenContainer.instance.levelUpParticles.SetActive (true);
 		GarageScreenContainer.instance.ShowUnlockPFX (true);
