@@ -87,44 +87,44 @@ public class AudioManager : MonoBehaviour
 		{
 			curLang = LocManager.Instance.CurrentLanguage;
 		}
-		string temp = "Localisation/VO/";
+		string voPath = "Localisation/VO/";
 		switch(curLang)
 		{
 			case LocManager.Languages.English:
-				temp+= "VO_English/Audio_Dialog_English";
+				voPath+= "VO_English/Audio_Dialog_English";
 				break;
 			case LocManager.Languages.French:
-				temp+= "VO_French/Audio_Dialog_French";
+				voPath+= "VO_French/Audio_Dialog_French";
 				break;
 			case LocManager.Languages.Germany:
-				temp+= "VO_German/Audio_Dialog_German";
+				voPath+= "VO_German/Audio_Dialog_German";
 				break;
 			case LocManager.Languages.Italian:
-				temp+= "VO_Italian/Audio_Dialog_Italian";
+				voPath+= "VO_Italian/Audio_Dialog_Italian";
 				break;
 			case LocManager.Languages.Japanese:
-				temp+= "VO_Japanese/Audio_Dialog_Japanese";
+				voPath+= "VO_Japanese/Audio_Dialog_Japanese";
 				break;
 			case LocManager.Languages.Korean:
-				temp+= "VO_Korean/Audio_Dialog_Korean";
+				voPath+= "VO_Korean/Audio_Dialog_Korean";
 				break;
 			case LocManager.Languages.BrazilianPortuguese:
-				temp+= "VO_BrazilianPortuguese/Audio_Dialog_BP";
+				voPath+= "VO_BrazilianPortuguese/Audio_Dialog_BP";
 				break;
 			case LocManager.Languages.Russian:
-				temp+= "VO_Russian/Audio_Dialog_Russian";
+				voPath+= "VO_Russian/Audio_Dialog_Russian";
 				break;
 			case LocManager.Languages.Spanish:
-				temp+= "VO_Spanish/Audio_Dialog_Spanish";
+				voPath+= "VO_Spanish/Audio_Dialog_Spanish";
 				break;
 			case LocManager.Languages.TraditionalChinese:
 			case LocManager.Languages.SimplifiedChinese:
-				temp+= "VO_Chinese/Audio_Dialog_Chinese";
+				voPath+= "VO_Chinese/Audio_Dialog_Chinese";
 				break;
 		}
 		// Each language that has voice lines needs a case above. Without one, the path stops at
 		// "Localisation/VO/" and names no prefab.
-		voObject = Instantiate(Resources.Load(temp) as GameObject);
+		voObject = Instantiate(Resources.Load(voPath) as GameObject);
 		voObject.transform.parent = (transform);
         DontDestroyOnLoad(voObject);
 	}

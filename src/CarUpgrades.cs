@@ -168,7 +168,7 @@ public class CarUpgrades : MonoBehaviour
         int speedLevel = PlayerPrefs.GetInt(currentCarName + "_level_speed", 0);
         int accelLevel = PlayerPrefs.GetInt(currentCarName + "_level_accel", 0);
         int boostLevel = PlayerPrefs.GetInt(currentCarName + "_level_boost", 0);
-        int numberOfUpgradesThatUnMaxedPlayerCanBuy = 0;
+        int numberOfUnmaxedUpgradesPlayerCannotAfford = 0;
 
         //Speed
         Text textUpgradeSpeedCost = buttonUpgradeSpeed.transform.Find("UpgradeButtonLayout/UpgradeCostLayout/Txt_UpgradeCost").GetComponent<Text>();
@@ -191,7 +191,7 @@ public class CarUpgrades : MonoBehaviour
                 // accel and boost.
                 if (!buttonUpgradeSpeed.interactable && hasUpgradedOnce)
                 {
-                    numberOfUpgradesThatUnMaxedPlayerCanBuy++;
+                    numberOfUnmaxedUpgradesPlayerCannotAfford++;
                 }
 
                 if (!tutorialDontLetPlayerUpgrade)
@@ -229,7 +229,7 @@ public class CarUpgrades : MonoBehaviour
             buttonUpgradeAccel.interactable = Inventory.LugnutCount() >= currentCarLevels.AccelCost(starLevel, accelLevel + 1);
             if (!buttonUpgradeAccel.interactable)
             {
-                numberOfUpgradesThatUnMaxedPlayerCanBuy++;
+                numberOfUnmaxedUpgradesPlayerCannotAfford++;
             }
             if (!tutorialDontLetPlayerUpgrade)
             {
@@ -265,7 +265,7 @@ public class CarUpgrades : MonoBehaviour
             buttonUpgradeBoost.interactable = Inventory.LugnutCount() >= currentCarLevels.BoostCost(starLevel, boostLevel + 1);
             if (!buttonUpgradeBoost.interactable)
             {
-                numberOfUpgradesThatUnMaxedPlayerCanBuy++;
+                numberOfUnmaxedUpgradesPlayerCannotAfford++;
             }
             if (buttonUpgradeBoost.interactable)
             {
@@ -323,7 +323,7 @@ public class CarUpgrades : MonoBehaviour
         }
 
         //popUpNoCoins
-        if (numberOfUpgradesThatUnMaxedPlayerCanBuy >= 3 && (Time.time > (lastCoinNagTime + 90f)) && PlayerPrefs.GetInt("playedTutorial", 0) > 3)
+        if (numberOfUnmaxedUpgradesPlayerCannotAfford >= 3 && (Time.time > (lastCoinNagTime + 90f)) && PlayerPrefs.GetInt("playedTutorial", 0) > 3)
         {
             MenuFTUEContainer.instance.popupNoCoins.SetActive(true);
             PanelManager.Instance.EnableScreen(PanelID.FTUE);

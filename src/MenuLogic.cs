@@ -556,10 +556,10 @@ public class MenuLogic : MonoBehaviour
 
             // disable top bar elements and garage button
             FTUEDisableTopBarExceptGarage(ftueUnpressableButtonDarkenAmount);
-            Image buttonTwoImage = garageButton.GetComponent<Image>();
+            Image garageButtonImage = garageButton.GetComponent<Image>();
             // The three-argument Color constructor sets alpha to 1, and channels are lowered by
             // the darken amount. For example, 0.9 with an amount of 0.3 gives 0.6.
-            buttonTwoImage.color = new Color(buttonTwoImage.color.r - ftueUnpressableButtonDarkenAmount, buttonTwoImage.color.g - ftueUnpressableButtonDarkenAmount, buttonTwoImage.color.b - ftueUnpressableButtonDarkenAmount);
+            garageButtonImage.color = new Color(garageButtonImage.color.r - ftueUnpressableButtonDarkenAmount, garageButtonImage.color.g - ftueUnpressableButtonDarkenAmount, garageButtonImage.color.b - ftueUnpressableButtonDarkenAmount);
             garageButton.enabled = false;
 
             PanelManager.Instance.EnableScreen(PanelID.SagaMap);
@@ -617,14 +617,14 @@ public class MenuLogic : MonoBehaviour
 
     void FTUEDisableTopBarExceptGarage(float colourReduction)
     {
-        Image buttonOneImage = optionsButton.GetComponent<Image>();
+        Image optionsButtonImage = optionsButton.GetComponent<Image>();
         // Each call darkens again from the current colour, so calling twice doubles the darkening.
         // FTUEEnableTopBar restores only the coin and fuel colours.
-        buttonOneImage.color = new Color(buttonOneImage.color.r - colourReduction, buttonOneImage.color.g - colourReduction, buttonOneImage.color.b - colourReduction, buttonOneImage.color.a);
+        optionsButtonImage.color = new Color(optionsButtonImage.color.r - colourReduction, optionsButtonImage.color.g - colourReduction, optionsButtonImage.color.b - colourReduction, optionsButtonImage.color.a);
         optionsButton.enabled = false;
 
-        Image buttonThreeImage = shopButton.GetComponent<Image>();
-        buttonThreeImage.color = new Color(buttonThreeImage.color.r - colourReduction, buttonThreeImage.color.g - colourReduction, buttonThreeImage.color.b - colourReduction, buttonThreeImage.color.a);
+        Image shopButtonImage = shopButton.GetComponent<Image>();
+        shopButtonImage.color = new Color(shopButtonImage.color.r - colourReduction, shopButtonImage.color.g - colourReduction, shopButtonImage.color.b - colourReduction, shopButtonImage.color.a);
         shopButton.enabled = false;
 
         Image buyCoinsButtonImage = buyCoinsButton.GetComponent<Image>();

@@ -37,17 +37,17 @@ public class SagaMapDownloadingText : MonoBehaviour
 		else
 		{
 			//only if all the exclusion objects are inactive, then show the button, all the children are active
-			bool exclude = true;
+			bool showChildren = true;
 			// One active exclusion object is enough to hide the children.
 			for(int e = 0; e < exclusionObjects.Length; e++)
 			{
 				if(exclusionObjects[e].activeInHierarchy)
 				{
-					exclude = false;
+					showChildren = false;
 					break;
 				}
 			}
-			SetChildrenActive(exclude);
+			SetChildrenActive(showChildren);
 			float targetLoadPercent = AssetBundleLoader.Instance.nonTutorialLoadProgress;
 			// Frame-rate independent easing: each second closes 90% of the remaining gap, e.g.
 			// from 0.2 toward 0.8 the value reaches 0.74 after one second.

@@ -61,8 +61,8 @@ public class SpeedoController : MonoBehaviour {
 	}
 
 	void RefreshSpeedText() {
-		bool isMilimile = LocManager.Instance.CurrentLanguage != LocManager.Languages.English;
-		if (isMilimile) {
+		bool isMetric = LocManager.Instance.CurrentLanguage != LocManager.Languages.English;
+		if (isMetric) {
 			// Multiplying by 18/5 and dividing by 0.44704 are the m/s to km/h and m/s to mph
 			// conversions: 25 shows 90 or 55, truncated toward zero.
 			txtSpeed.text = ((int)(Car.currentPlayer.CurrentSpeed() * 18 / 5)).ToString();

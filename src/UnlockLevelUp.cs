@@ -117,7 +117,7 @@ public class UnlockLevelUp : MonoBehaviour {
 		CarUpgrades.instance.OnLevelUpFTUE();
 		// Depends on the order of PanelManager.panels: reordering that list changes which panel is
 		// transitioned out here.
-		Panel unlockTransform = PanelManager.Instance.panels[7];
-		unlockTransform.Transition(unlockTransform.defaultOffTransition);
+		Panel unlockPanel = PanelManager.Instance.panels[7];
+		unlockPanel.Transition(unlockPanel.defaultOffTransition);
 	}
 }
