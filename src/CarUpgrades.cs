@@ -531,10 +531,8 @@ public class CarUpgrades : MonoBehaviour
         //Swrve funnel Event#1
         if (SwrveManager.instance)
         {
-            // The spend amount of 3 is hard-coded in the analytics calls and matches
-            // numberOfBlueprintsRequiredForLevelUp.
-            SwrveManager.instance.LogSwrvePurchase("level_up", 3, 1, "blue_print");
-            SwrveManager.instance.LogPurchaseAction(new PurchaseAnalytics("level_up", 3f, 1, "blue_print", "durable", Global.CurrentLevelInfo.levelIndex, currentCarName, (starLevel).ToString()));
+            SwrveManager.instance.LogSwrvePurchase("level_up", numberOfBlueprintsRequiredForLevelUp, 1, "blue_print");
+            SwrveManager.instance.LogPurchaseAction(new PurchaseAnalytics("level_up", numberOfBlueprintsRequiredForLevelUp, 1, "blue_print", "durable", Global.CurrentLevelInfo.levelIndex, currentCarName, (starLevel).ToString()));
         }
 
         PlayerPrefs.SetInt(currentCarName + "_level", starLevel);

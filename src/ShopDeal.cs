@@ -118,23 +118,23 @@ public class ShopDeal : MonoBehaviour
 				break;
 			case BundleCosts.ItemType.BlueprintsDJ:
 				itemNameLocID = 138;
-				carDescLocID = 460;
+				carDescLocID = LocTerm.CHARACTER_DJ;
 				break;
 			case BundleCosts.ItemType.BlueprintsCruz:
 				itemNameLocID = 138;
-				carDescLocID = 459;
+				carDescLocID = LocTerm.CHARACTER_CRUZ;
 				break;
 			case BundleCosts.ItemType.BlueprintsStorm:
 				itemNameLocID = 138;
-				carDescLocID = 458;
+				carDescLocID = LocTerm.CHARACTER_JACKSON_STORM;
 				break;
 			case BundleCosts.ItemType.BlueprintsRiver:
 				itemNameLocID = 138;
-				carDescLocID = 462;
+				carDescLocID = LocTerm.CHARACTER_LIGHTNING_MCQUEEN_RIVERSCOTT;
 				break;
 			case BundleCosts.ItemType.BlueprintsLouise:
 				itemNameLocID = 138;
-				carDescLocID = 464;
+				carDescLocID = LocTerm.CHARACTER_SHARKTEETH;
 				break;
 			case BundleCosts.ItemType.Coins:
 				itemNameLocID = 75;

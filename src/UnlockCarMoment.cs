@@ -41,37 +41,37 @@ public class UnlockCarMoment : MonoBehaviour {
 	/// Any unlisted prefab name falls back to the same id as Character_JacksonStorm.
 	/// </summary>
 	private string GetCarName(string prefabName) {
-		int carNumber = 458;
+		int carNumber = LocTerm.CHARACTER_JACKSON_STORM;
 		switch (prefabName) {
 			case "Character_JacksonStorm": 
-				carNumber = 458; 
+				carNumber = LocTerm.CHARACTER_JACKSON_STORM; 
 			break;
 			case "Character_McQueen":      
-				carNumber = 457; 
+				carNumber = LocTerm.CHARACTER_MCQUEEN; 
 			break;
 			case "Character_Cruz":         
-				carNumber = 459; 
+				carNumber = LocTerm.CHARACTER_CRUZ; 
 			break;
 			case "Character_DJ":           
-				carNumber = 460; 
+				carNumber = LocTerm.CHARACTER_DJ; 
 			break;
 			case "Character_Mater":        
-				carNumber = 461; 
+				carNumber = LocTerm.CHARACTER_MATER; 
 				break;
 			case "Character_RiverScott":   
-				carNumber = 462; 
+				carNumber = LocTerm.CHARACTER_LIGHTNING_MCQUEEN_RIVERSCOTT; 
 				break;
 			case "Character_Ramone":       
-				carNumber = 463; 
+				carNumber = LocTerm.CHARACTER_RAMONE; 
 				break;
 			case "Character_Louise":       
-				carNumber = 464; 
+				carNumber = LocTerm.CHARACTER_SHARKTEETH; 
 				break;
 			case "Character_Broadside":    
-				carNumber = 465; 
+				carNumber = LocTerm.CHARACTER_BROADSIDE; 
 				break;
 			case "Character_APB":          
-				carNumber = 466; 
+				carNumber = LocTerm.CHARACTER_APB; 
 				break;
 			default: break;
 		}
