@@ -125,7 +125,7 @@ public class AudioManager : MonoBehaviour
 		// Each language that has voice lines needs a case above. Without one, the path stops at
 		// "Localisation/VO/" and names no prefab.
 		voObject = Instantiate(Resources.Load(voPath) as GameObject);
-		voObject.transform.parent = (transform);
+		voObject.transform.parent = transform;
         DontDestroyOnLoad(voObject);
 	}
 	

@@ -114,7 +114,7 @@ public class LevelButton : MonoBehaviour
 		button = GetComponent<Button>();
 		//sagamap components
 		label = transform.Find("Txt_SagaNumber").GetComponent<Text>();
-		ImageOutline = transform.Find("Node").transform.Find("Img_Outline").GetComponent<Image>();
+		ImageOutline = transform.Find("Node").Find("Img_Outline").GetComponent<Image>();
 		lockArt = transform.Find("Icn_Lock").gameObject;
 	}
 
@@ -318,8 +318,7 @@ public class LevelButton : MonoBehaviour
 
 			if (bossNode == true)
 			{
-				Animator stateAnimator = GetComponent<Animator>();
-				stateAnimator.SetTrigger ("Boss_Locked");
+				GetComponent<Animator>().SetTrigger ("Boss_Locked");
 			}
 		}
 		else
